@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace TalroDor.Boing.Challenges
+{
+    /// <summary>
+    /// Closes the challenge screen.
+    /// </summary>
+    public class ButtonCloseChallenge : MonoBehaviour
+    {
+        public void OnClicked()
+        {
+            Challenge.instance.CloseChallenge();
+        }
+    }
+}

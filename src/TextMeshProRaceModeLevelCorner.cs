@@ -1,0 +1,30 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using TMPro;
+
+public class TextMeshProRaceModeLevelCorner : MonoBehaviour
+{
+    public TextMeshProUGUI textMeshProUGUI;
+
+    // Use this for initialization
+    IEnumerator Start () {
+        // Subscriptions wait until the hub instance exists, checking once per frame.
+        while (ListenerManager.instance == null) {
+            yield return null;
+        }
+        ListenerManager.onRaceModeClicked.AddListener((bool b) => {Refresh ();});
+        ListenerManager.onGameStart.AddListener(Refresh);
+        ListenerManager.onSceneLoaded.AddListener(Refresh);
+        ListenerManager.onSceneLoading.AddListener(Refresh);
+        Refresh ();  
+    }
+
+    private void Refresh(){
+        // Outside race mode the text is left as it was, not cleared.
+        if (GlobalVariable.isRaceMode) {
+            textMeshProUGUI.SetText ("RACE " + GlobalVariable.RACE_LEVEL);   
+        }
+    }
+
+}
