@@ -57,7 +57,7 @@ public class CreateChallengeGrid : MonoBehaviour {
     /// </summary>
     void OnChangeChallengeCamera(CHALLENGE_CAMERA _challengeCamera)
     {
-        if(_challengeCamera == CHALLENGE_CAMERA.CAMERA_NORMAL)
+        if(_challengeCamera == CHALLENGE_CAMERA.NORMAL)
         {
             foreach (Transform child in this.transform)
             {

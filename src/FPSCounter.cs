@@ -19,6 +19,7 @@ public class FPSCounter : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        StartCoroutine(FPS());
     }
 
     IEnumerator FPS()

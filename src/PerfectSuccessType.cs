@@ -6,4 +6,5 @@ public enum PerfectSuccessType
     SUCCESS = 0,
     IDLE = 1,
     FAIL = 2,
+    PERFECT_ON_CIRCLE = 3,
 }

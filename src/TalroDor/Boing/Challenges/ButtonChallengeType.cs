@@ -25,9 +25,9 @@ namespace TalroDor.Boing.Challenges
         {
             ListenerManager.onClickedChallengeCameraType.AddListener(OnChangeChallengeCamera);
             ListenerManager.onSceneLoaded.AddListener(OnSceneLoaded);
-            // Waits one frame so other tabs have subscribed before FLAT selects itself as default.
+            // Waits one frame so other tabs have subscribed before NORMAL selects itself as default.
             yield return null;
-            if (challengeCamera == CHALLENGE_CAMERA.FLAT)
+            if (challengeCamera == CHALLENGE_CAMERA.NORMAL)
             {
                 OnClicked();
             }
@@ -45,13 +45,13 @@ namespace TalroDor.Boing.Challenges
         }
 
         /// <summary>
-        /// With no Challenge instance yet, FLAT is the default selection.
+        /// With no Challenge instance yet, NORMAL is the default selection.
         /// </summary>
         private void OnEnable()
         {
             if (Challenge.instance == null)
             {
-                if (challengeCamera == CHALLENGE_CAMERA.FLAT)
+                if (challengeCamera == CHALLENGE_CAMERA.NORMAL)
                 {
                     OnClicked();
                 }

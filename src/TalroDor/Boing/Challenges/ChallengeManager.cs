@@ -19,7 +19,9 @@ namespace TalroDor.Boing.Challenges
         /// NONE comes after the real challenge types, so values 0 to 4 stay contiguous; new types
         /// would need renumbering or go past it.
         /// </summary>
-        NONE = 5
+        NONE = 5,
+
+        NORMAL = 6
     }
 
     public enum CHALLENGE_CAMERA

@@ -1,0 +1,3 @@
+// Named in using directives only (CollisionHelper, ButtonLaunchChallenge); they hold no types.
+namespace TalroDor.Countdown { }
+namespace TalroDor.Utils { }

@@ -1,0 +1,73 @@
+// Drives the game through the host's scenes and frames, as a player would.
+using System;
+using System.Linq;
+using UnityEngine;
+using TalroDor.Boing;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Play
+{
+    /// <summary>Starts the game with fresh prefs kept in memory (or in the given file).</summary>
+    public static void Start(string prefsFile = null)
+    {
+        Host.Start(prefsFile);
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+    }
+
+    public static GameManager Game { get { return UnityEngine.Object.FindObjectOfType<GameManager>(); } }
+
+    public static float TouchFor(float x) { return x / (2 * GameManager.touchRange) + 0.5f; }
+
+    public static void Touch(float screenX) { Engine.PointerDown(new Vector3(screenX * Screen.width, 0, 0)); }
+
+    /// <summary>A tap on the screen (not on a button).</summary>
+    public static void Tap()
+    {
+        Touch(0.5f);
+        Engine.Step();
+        Engine.PointerUp();
+        Engine.Step();
+    }
+
+    public static Platform NextPlatform()
+    {
+        var game = Game;
+        return GlobalVariable.listPlatform.FirstOrDefault(p => p.gameObject.activeInHierarchy && Mathf.Approximately(p.myPos.z, (game.row + 1) * GameManager.rowDistance));
+    }
+
+    /// <summary>Runs frames, holding the touch over the next platform, until the condition holds.</summary>
+    public static void SteerUntil(Func<bool> done, float maxSeconds = 30)
+    {
+        for (int i = 0; i < maxSeconds * 60 && !done(); i++)
+        {
+            var next = Game != null && Game.isPlaying ? NextPlatform() : null;
+            if (next != null) Touch(TouchFor(next.transform.position.x));
+            Engine.Step();
+        }
+        Engine.PointerUp();
+        Assert.True(done(), "condition not reached in " + maxSeconds + " s");
+    }
+
+    /// <summary>Runs frames, without touching, until the condition holds.</summary>
+    public static void WaitUntil(Func<bool> done, float maxSeconds = 30)
+    {
+        for (int i = 0; i < maxSeconds * 60 && !done(); i++) Engine.Step();
+        Assert.True(done(), "condition not reached in " + maxSeconds + " s");
+    }
+
+    /// <summary>Holds the touch far beside the next platform until the ball falls.</summary>
+    public static void MissNext()
+    {
+        SteerUntil(() => Game.isPlaying && NextPlatform() != null);
+        for (int i = 0; i < 600 && Game.isPlaying; i++)
+        {
+            var next = NextPlatform();
+            if (next != null) Touch(TouchFor(next.transform.position.x > 0 ? next.transform.position.x - 5 : next.transform.position.x + 5));
+            Engine.Step();
+        }
+        Engine.PointerUp();
+        Assert.False(Game.isPlaying);
+    }
+}
