@@ -25,7 +25,7 @@ public static class Host
 
     static bool Ready()
     {
-        var fade = DoHideWhenLoadDone.instance ?? UnityEngine.Object.FindObjectOfType<DoHideWhenLoadDone>();
+        var fade = UnityEngine.Object.FindObjectOfType<DoHideWhenLoadDone>();
         return SceneManager.GetActiveScene().buildIndex == 1 && fade != null && !fade.canvas.activeSelf;
     }
 
@@ -62,6 +62,7 @@ public static class Host
         var live = Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).ToList();
         var exact = live.Where(g => Engine.PathOf(g) == path).ToList();
         var found = exact.Count > 0 ? exact : live.Where(g => Engine.PathOf(g).EndsWith("/" + path) && g.GetComponent<Button>() != null).ToList();
+        if (found.Count > 1 && found.Count(g => g.activeInHierarchy) == 1) found = found.Where(g => g.activeInHierarchy).ToList();
         if (found.Count == 1) return found[0];
         error = found.Count == 0 ? "no object at " + path : "several objects match " + path + ": " + string.Join(", ", found.Select(Engine.PathOf));
         return null;
@@ -82,7 +83,8 @@ public static class Host
             if (group != null && group.enabled && (!group.interactable || !group.blocksRaycasts))
                 return "cannot click: " + path + " does not take taps now";
         }
-        button.onClick.Invoke();
+        try { button.onClick.Invoke(); }
+        catch (Exception e) { Engine.Report(e); }
         return "clicked " + Engine.PathOf(go);
     }
 
@@ -113,6 +115,7 @@ public static class Host
         if (gift != null && Visible(gift.transform)) yield return "daily gift";
         if (UnityEngine.Object.FindObjectOfType<WheelOfFortuneHelper>() != null) yield return "prize wheel";
         if (GlobalVariable.isRaceMode) yield return "race mode";
+        if (NightModeIconHandler.instance.NightModeEnabled) yield return "night mode";
     }
 
     public static string Show()

@@ -2,6 +2,7 @@
 // that lives across loads, the menus and panels among them) and scene 1 (the game scene that is
 // loaded again for every run), the prefabs, and the inspector values the scripts read. Art is blank.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using I2.MiniGames;
@@ -24,8 +25,8 @@ using TalroDor.Shop;
 public static class Scenes
 {
     public static readonly Color[] worldColors = { new Color(0.95f, 0.6f, 0.5f), new Color(0.5f, 0.8f, 0.95f), new Color(0.6f, 0.9f, 0.6f), new Color(0.9f, 0.8f, 0.5f) };
-    public static readonly string[] characters = { "00 - Character", "01 - Cube", "02 - Star" };
-    public static readonly string[] platformSkins = { "00 - Default", "01 - Stone", "02 - Gold" };
+    public static readonly string[] characters = { "00 - Character", "01 - Cube", "02 - Star", "03 - Ghost" };
+    public static readonly string[] platformSkins = { "00 - Default", "01 - Stone", "02 - Gold", "03 - Ice" };
 
     static GameObject platformPrefab, botPrefab, textScorePrefab, diamondParticlePrefab, explosionPrefab, confettiPrefab, wheelPrefab;
     static Material platformMaterial, jumpEffectMaterial;
@@ -227,7 +228,6 @@ public static class Scenes
         {
             var slice = Ui("Reward " + amount, helper._Game.transform).AddComponent<MiniGame_Reward>();
             slice.Probability = amount;
-            Label("Amount", slice.transform, amount.ToString());
             helper._Game.mRewards.Add(slice);
         }
         helper.buttonLaunch = Btn("Launch", go.transform, "SPIN", helper._Game.StartSpinning);
@@ -271,7 +271,7 @@ public static class Scenes
         managers.AddComponent<VoodooHelper>();
         managers.AddComponent<VoodooSauceABTesting>();
         managers.AddComponent<FPSCounter>();
-        managers.AddComponent<RaceManager>().numOfBotsToSpawn = 5;
+        managers.AddComponent<RaceManager>().numOfBotsToSpawn = 3;
         var loader = managers.AddComponent<LoadNextScene>();
 
         var pool = Go("PoolManager", null).AddComponent<PoolManager>();
@@ -292,6 +292,7 @@ public static class Scenes
 
         var ui = Keep(Ui("UI", null).transform);
         BuildMenu(ui);
+        ui.gameObject.AddComponent<Activator>().list = new List<GameObject> { ui.Find("Menu").gameObject };
         BuildContinue(ui);
         BuildStore(ui);
         BuildChallenges(ui);
@@ -409,7 +410,6 @@ public static class Scenes
 
         MenuBtn<ButtonSwitchMode>("Mode", center, "RACE / ENDLESS", b => b.OnClicked);
 
-        BuildDailyGift(menuGo.transform, center);
 
         // Scores, texts and the game over menu.
         var diamonds = Ui("Diamonds", menuGo.transform).GetComponent<RectTransform>();
@@ -429,6 +429,7 @@ public static class Scenes
         menu.challengeType = Label("ChallengeType", menuGo.transform, "");
         menu.challengeTarget = Label("ChallengeTarget", menuGo.transform, "");
         menu.challengeTarget.gameObject.AddComponent<ResetTextWhenSceneLoaded>();
+        BuildDailyGift(menuGo.transform, center);
 
         var gameOver = Ui("GameOver", menuGo.transform, typeof(CanvasGroup));
         menu.gameOverMenu = gameOver.GetComponent<CanvasGroup>();
@@ -437,6 +438,9 @@ public static class Scenes
 
         var race = Label("RaceLevel", menuGo.transform, "");
         race.gameObject.AddComponent<TextMeshProRaceModeLevelCorner>().textMeshProUGUI = race;
+        var follow = race.gameObject.AddComponent<ParentButtonPosition>();
+        follow.myRect = race.GetComponent<RectTransform>();
+        follow.otherRects = new[] { bestScore };
         var raceBar = Ui("RaceProgress", menuGo.transform);
         raceBar.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 20);
         raceBar.AddComponent<ProgressionRace>().playerImage = Ui("PlayerImage", raceBar.transform).GetComponent<RectTransform>();
@@ -451,6 +455,7 @@ public static class Scenes
     static void BuildDailyGift(Transform menu, Transform center)
     {
         var panel = Ui("DailyGiftPanel", menu, typeof(CanvasGroup));
+        panel.AddComponent<DIsableObjectIfEnable>().objectToDisable = menu.Find("Tuto").gameObject;
         var amount = Label("Amount", panel.transform, "");
         amount.gameObject.AddComponent<TranslateTmpro>().term = "DIAMONDS";
         Ui("Gift", panel.transform, typeof(Image)).AddComponent<AnimateGiftPanelImage>();
@@ -514,9 +519,9 @@ public static class Scenes
         scroll.gameObject.AddComponent<ActivateMask>();
         var names = new[] { "Characters", "Platforms", "Cameras" };
         store.placeHolders = names.Select(n => BuildPlaceHolder(n, scroll.transform)).ToArray();
-        BuildItems(store.placeHolders[0], characters);
-        BuildItems(store.placeHolders[1], platformSkins);
-        BuildItems(store.placeHolders[2], new[] { "00 - Default" });
+        BuildItems(store.placeHolders[0], characters, 20);
+        BuildItems(store.placeHolders[1], platformSkins, 50);
+        BuildItems(store.placeHolders[2], new[] { "00 - Default" }, 0);
         scroll.content = store.placeHolders[0].GetComponent<RectTransform>();
 
         store.buttonSelectShops = new ButtonSelectShop[names.Length];
@@ -541,6 +546,8 @@ public static class Scenes
         description.fillImageShop = BuildFill(description.transform);
         description.ui3DObject = Ui("Preview", description.transform).AddComponent<UIObject3D>();
         description.ui3DObject.gameObject.AddComponent<UIObject3DImage>();
+        Btn("Close", description.transform, "BACK", description.Hide);
+        store.descriptionStore = description;
         Btn("Close", shop, "CLOSE", store.CloseShop);
     }
 
@@ -555,29 +562,46 @@ public static class Scenes
     static PlaceHolder BuildPlaceHolder(string name, Transform parent)
     {
         var placeHolder = Ui(name, parent).AddComponent<PlaceHolder>();
-        placeHolder.fillImageShop = BuildFill(placeHolder.transform.parent.parent);
-        placeHolder.fillImageShop.name = "Fill " + name;
+        placeHolder.fillImageShop = BuildFill(placeHolder.transform);
         return placeHolder;
     }
 
-    /// <summary>The first two items of a tab are unlocked from the start; the others are locked.</summary>
-    static void BuildItems(PlaceHolder placeHolder, string[] names)
+    /// <summary>
+    /// In each tab the first two items are unlocked from the start, the third unlocks at a best
+    /// score (20, then 50, ...) and the fourth stays locked.
+    /// </summary>
+    static void BuildItems(PlaceHolder placeHolder, string[] names, int bestScoreTarget)
     {
         for (int i = 0; i < names.Length; i++)
         {
             var go = Ui(names[i], placeHolder.transform, typeof(Image), typeof(CanvasGroup));
             go.AddComponent<Button>();
+            Label("Name", go.transform, names[i]);
             Ui("The knife", go.transform, typeof(Image));
-            Ui("Checked", go.transform, typeof(Image));
-            Ui("canvasHideButton", go.transform, typeof(CanvasGroup));
+            Label("Selected", Ui("Checked", go.transform, typeof(Image)).transform, "SELECTED");
+            Label("Locked", Ui("canvasHideButton", go.transform, typeof(CanvasGroup)).transform, "LOCKED");
             Label("Text New", go.transform, "NEW");
             Ui("Price", go.transform).AddComponent<PriceShop>().textPrice = Ui("Text", go.transform.Find("Price")).AddComponent<Text>();
             var preview = Ui("Preview", go.transform);
             preview.AddComponent<UIObject3D>();
             preview.AddComponent<UIObject3DImage>().sprite = new Sprite { name = names[i] };
             preview.AddComponent<RotateUIObject3D>();
-            var item = i < 2 ? go.AddComponent<UnlockableAlways>() : go.AddComponent<Unlockable>();
-            item.information = "Locked";
+            Unlockable item;
+            if (i < 2)
+            {
+                item = go.AddComponent<UnlockableAlways>();
+            }
+            else if (i == 2)
+            {
+                item = go.AddComponent<UnlockableBestScore>();
+                item.target = bestScoreTarget;
+                item.information = "Reach a best score of " + bestScoreTarget;
+            }
+            else
+            {
+                item = go.AddComponent<Unlockable>();
+                item.information = "Coming soon";
+            }
         }
     }
 
@@ -592,7 +616,6 @@ public static class Scenes
         foreach (CHALLENGE_CAMERA camera in Enum.GetValues(typeof(CHALLENGE_CAMERA)))
         {
             var tab = Btn("Tab " + camera, panel, null);
-            Label("Label", tab.transform, camera.ToString());
             var type = tab.gameObject.AddComponent<TextMeshProUGUI>();
             type.text = camera.ToString();
             var button = tab.gameObject.AddComponent<ButtonChallengeType>();

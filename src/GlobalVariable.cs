@@ -29,11 +29,11 @@ public static class GlobalVariable
     public static float distZEnd = float.MaxValue;
 
     /// <summary>
-    /// Index of a race's last row: 30 rows plus 5 for each race level, e.g. 35 at level 1.
+    /// Index of a race's last row: 40 rows plus 10 for each race level, e.g. 50 at level 1.
     /// </summary>
     public static int GetNumberOfPlatformRaceMode()
     {
-        return 30 + 5 * RACE_LEVEL;
+        return 40 + 10 * RACE_LEVEL;
     }
 
     /// <summary>

@@ -40,21 +40,23 @@ static class Play
     /// <summary>Runs frames, holding the touch over the next platform, until the condition holds.</summary>
     public static void SteerUntil(Func<bool> done, float maxSeconds = 30)
     {
-        for (int i = 0; i < maxSeconds * 60 && !done(); i++)
+        bool reached = false;
+        for (int i = 0; i < maxSeconds * 60 && !(reached = done()); i++)
         {
             var next = Game != null && Game.isPlaying ? NextPlatform() : null;
             if (next != null) Touch(TouchFor(next.transform.position.x));
             Engine.Step();
         }
         Engine.PointerUp();
-        Assert.True(done(), "condition not reached in " + maxSeconds + " s");
+        Assert.True(reached, "condition not reached in " + maxSeconds + " s");
     }
 
     /// <summary>Runs frames, without touching, until the condition holds.</summary>
     public static void WaitUntil(Func<bool> done, float maxSeconds = 30)
     {
-        for (int i = 0; i < maxSeconds * 60 && !done(); i++) Engine.Step();
-        Assert.True(done(), "condition not reached in " + maxSeconds + " s");
+        bool reached = false;
+        for (int i = 0; i < maxSeconds * 60 && !(reached = done()); i++) Engine.Step();
+        Assert.True(reached, "condition not reached in " + maxSeconds + " s");
     }
 
     /// <summary>Holds the touch far beside the next platform until the ball falls.</summary>

@@ -618,6 +618,7 @@ namespace TalroDor.Boing
             GlobalVariable.ENDLESS_LEVEL += 1;
             PlayerPrefs.Save();
             ListenerManager.onEndlessLevelChanged.Invoke(GlobalVariable.ENDLESS_LEVEL);
+            CanvasMenuManager.instance.OnGameOver();
             AnimPlayerSuccess(null, () => ReloadScene(false));
         }
 

@@ -1,0 +1,129 @@
+using System.Linq;
+using TalroDor.Boing;
+using TalroDor.Menu;
+using UnityEngine;
+using UnityEngine.Analytics;
+using Xunit;
+
+public class EndlessTests
+{
+    [Fact]
+    public void TapStartsARunAndEachLandingScores()
+    {
+        Play.Start();
+        Play.Tap();
+        Assert.True(Play.Game.isPlaying);
+        Assert.Equal(1, FormulaHelper.numberOfPlay);
+        Assert.Contains(Analytics.Events, e => e.Key == "OnGameStart");
+
+        Play.SteerUntil(() => Play.Game.score >= 5);
+        Assert.Equal(5, Play.Game.row);
+        Assert.Equal("5", CanvasMenuManager.instance.pointText.text);
+        Assert.True(GlobalVariable.platformCount > 5, "platforms are kept spawned ahead");
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ADiamondUnderTheBallIsCollected()
+    {
+        Play.Start();
+        Play.Tap();
+        Play.SteerUntil(() => Play.Game.row == 2);
+        var next = Play.NextPlatform();
+        next.diamond.gameObject.SetActive(true);
+
+        Play.SteerUntil(() => Play.Game.row == 3);
+        Assert.False(next.diamond.gameObject.activeSelf);
+        Assert.Equal(1, Util.GetDiamond());
+        Assert.Equal("1", CanvasMenuManager.instance.diamondText.text);
+    }
+
+    [Fact]
+    public void AMissOffersAContinueAndThenEndsTheRunWithTheBestScoreSaved()
+    {
+        Play.Start();
+        Play.Tap();
+        Play.SteerUntil(() => Play.Game.score >= 3);
+        int score = Play.Game.score;
+        Play.MissNext();
+        Play.WaitUntil(() => Host.Show().Contains("continue"));
+
+        Play.WaitUntil(() => Play.Game.isGameOver, 10);
+        Assert.Contains("game over", Host.Show());
+        Assert.Equal(score, Util.GetBestScore());
+        Assert.Equal(score, Util.GetCumulatedScore());
+        var gameOver = Analytics.Events.Last(e => e.Key == "OnGameOver").Value;
+        Assert.Equal(score, gameOver["score"]);
+        Assert.Equal(false, gameOver["continue"]);
+    }
+
+    [Fact]
+    public void AWatchedVideoContinuesTheRunOnce()
+    {
+        Play.Start();
+        Play.Tap();
+        Play.SteerUntil(() => Play.Game.score >= 2);
+        Play.MissNext();
+        Play.WaitUntil(() => Host.Click("WatchVideo").StartsWith("clicked"), 3);
+        Assert.True(Play.Game.isPlaying);
+        Assert.True(Play.Game.usedContinue);
+
+        int score = Play.Game.score;
+        Play.SteerUntil(() => Play.Game.score > score);
+        Play.MissNext();
+        Play.WaitUntil(() => Play.Game.isGameOver, 2);
+    }
+
+    [Fact]
+    public void WithoutAVideoAMissEndsTheRunAtOnce()
+    {
+        Play.Start();
+        VoodooSauce.RewardedVideoAvailable = false;
+        Play.Tap();
+        Play.MissNext();
+        Play.WaitUntil(() => Play.Game.isGameOver, 1);
+        Assert.DoesNotContain("continue", Host.Show());
+    }
+
+    [Fact]
+    public void RestartLoadsTheSceneAgainAndTheMenuShowsTheNewBest()
+    {
+        Play.Start();
+        Play.Tap();
+        Play.SteerUntil(() => Play.Game.score >= 2);
+        var first = Play.Game;
+        Play.MissNext();
+        Play.WaitUntil(() => Host.Click("UI/Menu/GameOver/Restart").StartsWith("clicked"), 10);
+
+        Play.WaitUntil(() => Play.Game != first && Host.Show().Contains("TAP TO PLAY"), 5);
+        Assert.Equal(first.score.ToString(), CanvasMenuManager.instance.bestScoreText.text);
+        Play.WaitUntil(() => Host.Show().Contains("screen: menu") && !Object.FindObjectOfType<DoHideWhenLoadDone>().canvas.activeSelf, 5);
+        Play.Tap();
+        Assert.True(Play.Game.isPlaying);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WithoutTheGameOverMenuTheFadeLoadsTheNextRun()
+    {
+        Play.Start();
+        Debug.instance.FORCE_ACTIVATE_GAME_OVER_MENU = false;
+        VoodooSauce.RewardedVideoAvailable = false;
+        var first = Play.Game;
+        Play.Tap();
+        Play.MissNext();
+        Play.WaitUntil(() => Play.Game != first, 3);
+        Assert.False(Play.Game.isGameOver);
+    }
+
+    [Fact]
+    public void TheBallLandsUpToThePlatformsEdgeAndMissesPastIt()
+    {
+        Play.Start();
+        Play.Tap();
+        var next = Play.NextPlatform();
+        float edge = next.transform.position.x + next.GetCurrentScalePlatform() / 2f;
+        Assert.True(Play.Game.IsOverPlatform(next, edge - 0.001f));
+        Assert.False(Play.Game.IsOverPlatform(next, edge + 0.01f));
+    }
+}
