@@ -51,6 +51,19 @@ static class Play
         Assert.True(reached, "condition not reached in " + maxSeconds + " s");
     }
 
+    /// <summary>Lands on the next row at this offset from its platform's centre (or misses it).</summary>
+    public static void LandNextAt(float offset)
+    {
+        int row = Game.row;
+        var next = NextPlatform();
+        for (int i = 0; i < 120 && Game.isPlaying && Game.row == row; i++)
+        {
+            Touch(TouchFor(next.transform.position.x + offset));
+            Engine.Step();
+        }
+        Engine.PointerUp();
+    }
+
     /// <summary>Runs frames, without touching, until the condition holds.</summary>
     public static void WaitUntil(Func<bool> done, float maxSeconds = 30)
     {

@@ -52,6 +52,7 @@ namespace TalroDor.Boing
         bool blockTouch;
         bool dailyGiftOpen;
         bool canContinueAfterFade;
+        bool raceWon;
         int spawnRow;
         int lastRow;
         int perfectStreak;
@@ -555,9 +556,10 @@ namespace TalroDor.Boing
             isPlaying = false;
             isFalling = false;
             SaveScore();
-            if (GlobalVariable.isRaceMode)
+            if (GlobalVariable.isRaceMode && !raceWon)
             {
                 PlayerPrefs.SetFloat("GameOverRaceCount", PlayerPrefs.GetFloat("GameOverRaceCount", 0f) + 1);
+                PlayerPrefs.Save();
             }
 
             ListenerManager.onGameOver.Invoke();
@@ -712,7 +714,7 @@ namespace TalroDor.Boing
 
         /// <summary>
         /// The first racer reached the last row: first place wins the race level, any other
-        /// place counts as a lost race.
+        /// place ends the run as a lost race.
         /// </summary>
         public void GameOverRace()
         {
@@ -722,18 +724,12 @@ namespace TalroDor.Boing
             }
 
             UpdateRanking();
-            isGameOver = true;
-            isPlaying = false;
-            if (ranking == 1)
+            raceWon = ranking == 1;
+            if (raceWon)
             {
                 GlobalVariable.RACE_LEVEL += 1;
             }
-            else
-            {
-                PlayerPrefs.SetFloat("GameOverRaceCount", PlayerPrefs.GetFloat("GameOverRaceCount", 0f) + 1);
-            }
-            PlayerPrefs.Save();
-            EndRun();
+            GameOver();
         }
     }
 }
