@@ -126,4 +126,53 @@ public class EndlessTests
         Assert.True(Play.Game.IsOverPlatform(next, edge - 0.001f));
         Assert.False(Play.Game.IsOverPlatform(next, edge + 0.01f));
     }
+
+    [Fact]
+    public void ThePerfectCircleAndTheScalePickupAreTakenWhereTheBallLands()
+    {
+        Play.Start();
+        Play.Tap();
+        Play.SteerUntil(() => Play.Game.row == 3);
+        Engine.Run(0.1f);
+        Play.NextPlatform().spritePerfect.gameObject.SetActive(true);
+        Play.LandNextAt(0);
+        Assert.Equal(3 + 2, Play.Game.score);
+
+        float shrunk = GlobalVariable.currentScalePlatform;
+        Assert.True(shrunk < 3.8f);
+        var next = Play.NextPlatform();
+        next.particleEffectScaleToPick.SetActive(true);
+        Play.LandNextAt(0);
+        Assert.False(next.particleEffectScaleToPick.activeSelf);
+        Play.SteerUntil(() => GlobalVariable.currentScalePlatform > 3.8f, 3);
+    }
+
+    [Fact]
+    public void TheFifthLetterStartsFeverMode()
+    {
+        Play.Start();
+        Play.Tap();
+        PlayerPrefs.SetInt("BONUS COUNT", 4);
+        var next = Play.NextPlatform();
+        next.bonus.gameObject.SetActive(true);
+        Play.LandNextAt(0);
+        Assert.True(GlobalVariable.isFeverMode);
+        Play.SteerUntil(() => !GlobalVariable.isFeverMode, 10);
+        Assert.True(Play.Game.isPlaying);
+    }
+
+    [Fact]
+    public void ReachingTheFlagEndsTheLevelAndTheNextRunHasTheNextColour()
+    {
+        Play.Start();
+        Play.Tap();
+        var game = Play.Game;
+        Assert.Equal(GameManager.GetNumberOfPlatformEndlessLevel() * GameManager.rowDistance, GlobalVariable.distZEnd);
+        Play.SteerUntil(() => game.isGameOver, 60);
+        Assert.Equal(GameManager.GetNumberOfPlatformEndlessLevel() - 10, game.row);
+        Assert.Equal(2, GlobalVariable.ENDLESS_LEVEL);
+        Assert.Equal(Scenes.worldColors[1], CanvasBackground.instance.currentColor);
+        Assert.Equal(1f, Object.FindObjectOfType<TalroDor.Boing.Race.ProgressionRace>().progressionPourcent, 2);
+        Play.WaitUntil(() => Play.Game != game, 5);
+    }
 }

@@ -10,9 +10,8 @@ namespace MoreMountains.NiceVibrations
     public static class MMVibrationManager
     {
         public static bool canVibrate = true;
-        public static HapticTypes? lastHaptic;
 
-        public static void Haptic(HapticTypes type) { if (canVibrate) lastHaptic = type; }
+        public static void Haptic(HapticTypes type) { }
     }
 }
 

@@ -33,7 +33,7 @@ namespace UnityEngine
         internal static float time, unscaledTime;
         internal static float timeScale = 1f;
         internal static bool pointerDown;
-        internal static int pointerDownFrame = -1, pointerUpFrame = -1;
+        internal static int pointerDownFrame = -1;
         internal static Vector3 pointerPosition;
 
         /// <summary>Where print and log lines go; null drops them.</summary>
@@ -55,7 +55,7 @@ namespace UnityEngine
             VoodooSauce.SetPremium(false);
             VoodooSauce.RewardedVideoAvailable = true;
             CreationScene = 0; activeScene = -1; sceneLoaded = false; frameCount = 0;
-            time = unscaledTime = 0; timeScale = 1; pointerDown = false; pointerDownFrame = pointerUpFrame = -1;
+            time = unscaledTime = 0; timeScale = 1; pointerDown = false; pointerDownFrame = -1;
             building = null;
         }
 
@@ -135,7 +135,6 @@ namespace UnityEngine
 
         public static void PointerUp()
         {
-            if (pointerDown) pointerUpFrame = frameCount + 1;
             pointerDown = false;
         }
 
@@ -485,7 +484,6 @@ namespace UnityEngine
             var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go.SetActiveSilently(src.activeSelf);
             go.layer = src.layer;
-            go.tag = src.tag;
             map[src] = go;
             map[src.transform] = go.transform;
             if (parent != null) { go.transform.m_parent = parent; parent.children.Add(go.transform); }
@@ -536,7 +534,6 @@ namespace UnityEngine
         internal readonly int buildIndex;
         public bool allowSceneActivation = true;
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
         internal AsyncOperation(int buildIndex) { this.buildIndex = buildIndex; }
     }
 }

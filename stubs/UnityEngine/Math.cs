@@ -82,8 +82,6 @@ namespace UnityEngine
         /// <summary>Unity's order: Z, then X, then Y.</summary>
         public static Quaternion Euler(Vector3 e) { return Axis(Vector3.up, e.y) * Axis(Vector3.right, e.x) * Axis(Vector3.forward, e.z); }
 
-        public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
-
         public Vector3 eulerAngles
         {
             get

@@ -12,7 +12,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.FrameTime * Engine.timeScale; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float time { get { return Engine.time; } }
         public static float realtimeSinceStartup { get { return Engine.unscaledTime; } }
         public static int frameCount { get { return Engine.frameCount; } }
@@ -101,7 +100,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Engine.pointerPosition; } }
         public static bool GetMouseButton(int button) { return button == 0 && Engine.pointerDown; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.pointerDownFrame == Engine.frameCount; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.pointerUpFrame == Engine.frameCount; }
     }
 
     public struct RaycastHit
@@ -134,7 +132,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
     }
 
     public class BoxCollider : Collider
@@ -169,7 +166,6 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Material() { }
-        public Material(Material source) { color = source.color; name = source.name; }
     }
 
     public class Sprite : Object { }
@@ -178,7 +174,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -199,7 +194,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public int particleCount { get; private set; }
         public void Play(bool withChildren = true) { isPlaying = true; }
-        public void Stop(bool withChildren = true) { isPlaying = false; }
         public void Clear(bool withChildren = true) { particleCount = 0; }
         public void Emit(int count) { particleCount += count; }
     }

@@ -79,13 +79,6 @@ namespace UnityEngine
 
         public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.children.IndexOf(this); }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            m_parent.children.Remove(this);
-            m_parent.children.Insert(System.Math.Min(index, m_parent.children.Count), this);
-        }
-
         /// <summary>Finds a descendant by name or by a path of names separated by '/'.</summary>
         public Transform Find(string path)
         {

@@ -51,7 +51,6 @@ namespace TalroDor.Boing
 
         bool blockTouch;
         bool dailyGiftOpen;
-        bool canContinueAfterFade;
         bool raceWon;
         int spawnRow;
         int lastRow;
@@ -89,6 +88,7 @@ namespace TalroDor.Boing
             ListenerManager.onFeverModeEnd.AddListener(OnFeverModeEnd);
             ListenerManager.onClickDailyGiftStart.AddListener(OnClickDailyGiftStart);
             ListenerManager.onClickDailyGiftEnd.AddListener(OnClickDailyGiftEnd);
+            ListenerManager.onDespawPlatform.AddListener(OnDespawPlatform);
 
             Player.instance.Reset();
             PoolManager.instance.Reset();
@@ -119,6 +119,7 @@ namespace TalroDor.Boing
             ListenerManager.onFeverModeEnd.RemoveListener(OnFeverModeEnd);
             ListenerManager.onClickDailyGiftStart.RemoveListener(OnClickDailyGiftStart);
             ListenerManager.onClickDailyGiftEnd.RemoveListener(OnClickDailyGiftEnd);
+            ListenerManager.onDespawPlatform.RemoveListener(OnDespawPlatform);
         }
 
         void OnBlockTouch(bool block) { blockTouch = block; }
@@ -126,6 +127,17 @@ namespace TalroDor.Boing
         void OnClickDailyGiftEnd() { dailyGiftOpen = false; }
         void OnFeverModeStart() { GlobalVariable.isFeverMode = true; }
         void OnFeverModeEnd() { GlobalVariable.isFeverMode = false; }
+
+        /// <summary>
+        /// Passed platforms recycle themselves oldest first; they leave the platforms in play.
+        /// </summary>
+        void OnDespawPlatform(Platform platform)
+        {
+            while (GlobalVariable.listPlatform.Count > 0 && !GlobalVariable.listPlatform.Peek().gameObject.activeSelf)
+            {
+                GlobalVariable.listPlatform.Dequeue();
+            }
+        }
 
         /// <summary>
         /// The menu takes a tap only when no panel covers it and no fade or button press blocks
@@ -417,10 +429,6 @@ namespace TalroDor.Boing
         void SpawnAhead()
         {
             int ahead = GlobalVariable.isRaceMode ? rowsAheadRaceMode : rowsAhead;
-            while (GlobalVariable.listPlatform.Count > 0 && !GlobalVariable.listPlatform.Peek().gameObject.activeInHierarchy)
-            {
-                GlobalVariable.listPlatform.Dequeue();
-            }
             while (spawnRow <= row + ahead && spawnRow <= lastRow)
             {
                 if (!SpawnRow())
@@ -605,8 +613,7 @@ namespace TalroDor.Boing
         /// </summary>
         public void SetCanContinueAfterFade(bool canContinue)
         {
-            canContinueAfterFade = canContinue;
-            if (canContinueAfterFade && _async != null)
+            if (canContinue && _async != null)
             {
                 _async.allowSceneActivation = true;
             }
