@@ -31,10 +31,13 @@ static class Play
         Engine.Step();
     }
 
+    /// <summary>The platform on the row ahead; of two race lanes, the one nearer the centre.</summary>
     public static Platform NextPlatform()
     {
         var game = Game;
-        return GlobalVariable.listPlatform.FirstOrDefault(p => p.gameObject.activeInHierarchy && Mathf.Approximately(p.myPos.z, (game.row + 1) * GameManager.rowDistance));
+        return GlobalVariable.listPlatform
+            .Where(p => p.gameObject.activeInHierarchy && Mathf.Approximately(p.myPos.z, (game.row + 1) * GameManager.rowDistance))
+            .OrderBy(p => Mathf.Abs(p.transform.position.x)).FirstOrDefault();
     }
 
     /// <summary>Runs frames, holding the touch over the next platform, until the condition holds.</summary>
