@@ -389,8 +389,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return time >= co.resumeAt - 1e-4f;
                 case WaitForSecondsRealtime _: return unscaledTime >= co.resumeAt - 1e-4f;
-                case Coroutine other: return other.done;
-                case AsyncOperation op: return op.isDone;
                 default: return true;
             }
         }
