@@ -10,6 +10,7 @@ public static class Program
     {
         int prefs = Array.IndexOf(args, "--prefs");
         string prefsFile = prefs >= 0 && prefs + 1 < args.Length ? args[prefs + 1] : "player.prefs";
+        Engine.LogHandler = Console.Error.WriteLine;
         Analytics.OnEvent = (name, data) => Console.WriteLine("analytics: " + name + " " + string.Join(", ", data.Select(p => p.Key + "=" + p.Value)));
         Host.Start(prefsFile);
         Console.WriteLine("started (prefs: " + prefsFile + "). Commands: wait SECONDS, touch X, release, click PATH, show");

@@ -251,6 +251,7 @@ public static class Scenes
         game.formulaHelper = formula;
         game.plateformMaterial = platformMaterial;
         game.jumpEffectMaterial = jumpEffectMaterial;
+        go.AddComponent<DisableIfOlddevice>().script = UnityEngine.Object.FindObjectOfType<BeautifyEffect.Beautify>();
     }
 
     // ---- scene 0: start-up; what lives across loads ----
@@ -291,7 +292,7 @@ public static class Scenes
         fade.image = fade.canvas.AddComponent<Image>();
 
         var ui = Keep(Ui("UI", null).transform);
-        BuildMenu(ui);
+        BuildMenu(ui, debug);
         ui.gameObject.AddComponent<Activator>().list = new List<GameObject> { ui.Find("Menu").gameObject };
         BuildContinue(ui);
         BuildStore(ui);
@@ -307,7 +308,6 @@ public static class Scenes
         var fog = camera.AddComponent<DynamicFogAndMist.DynamicFogManager>();
         camera.AddComponent<DynamicForManagerNightModeHandler>().m_DynamicFogManager = fog;
         camera.AddComponent<BeautifyEffect.Beautify>();
-        camera.AddComponent<DisableIfOlddevice>();
 
         var background = Go("Background", world).AddComponent<CanvasBackground>();
         background.backgroundImage = Ui("BackgroundImage", background.transform);
@@ -337,7 +337,7 @@ public static class Scenes
         player.speedUpParticleNIGHT = Go("SpeedUpNight", root.transform);
     }
 
-    static void BuildMenu(Transform ui)
+    static void BuildMenu(Transform ui, Debug debug)
     {
         var menuGo = Ui("Menu", ui, typeof(CanvasGroup));
         var menu = menuGo.AddComponent<CanvasMenuManager>();
@@ -393,6 +393,7 @@ public static class Scenes
 
         // Center: shop, challenges, upgrade, mode switch, daily gift.
         var shop = MenuBtn<ButtonShop>("Shop", center, "SHOP", b => b.OnClicked);
+        NightMode(shop.GetComponent<Image>(), Color.white, new Color(0.3f, 0.3f, 0.4f));
         var badge = Ui("Badge", shop.transform, typeof(CanvasGroup)).AddComponent<BadgeIcon>();
         badge.canvasGroup = badge.GetComponent<CanvasGroup>();
         badge.textNumBadge = Ui("Count", badge.transform).AddComponent<Text>();
@@ -447,7 +448,7 @@ public static class Scenes
 
         var bonus = Ui("Bonus", ui).AddComponent<BonusManager>();
         bonus.gameObject.AddComponent<ForceRectransformPosition>().myPos = new Vector3(0, -100, 0);
-        foreach (var letter in "BONUS") Label(letter.ToString(), bonus.transform, letter.ToString());
+        foreach (var letter in debug.FORCE_FEVER ? "FEVER" : "BONUS") Label(letter.ToString(), bonus.transform, letter.ToString());
 
         BuildProgression(menuGo.transform, menu);
     }

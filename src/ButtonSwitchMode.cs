@@ -1,4 +1,5 @@
 using UnityEngine;
+using TalroDor.Boing.Challenges;
 using TalroDor.Boing.Race;
 
 /// <summary>
@@ -23,8 +24,15 @@ public class ButtonSwitchMode : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// A race leaves the launched challenge, as launching a challenge leaves the race.
+    /// </summary>
     public void OnClicked()
     {
+        if (!GlobalVariable.isRaceMode && !Challenge.instance.currentChallengeLevel.isNull())
+        {
+            Challenge.instance.CloseChallenge();
+        }
         RaceManager.instance.OnClickedRacedMode(!GlobalVariable.isRaceMode);
     }
 }

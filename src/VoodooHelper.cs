@@ -17,7 +17,7 @@ public class VoodooHelper : MonoBehaviour, IPurchaseDelegate
 
     void Start()
     {
-        VoodooSauce.InitializePurchase(OnInitializeSuccess, OnInitializeFailure);
+        VoodooSauce.InitializePurchase(OnInitializeSuccess, OnInitializeFailure, OnPurchaseFailure);
     }
 
     public void OnInitializeSuccess()

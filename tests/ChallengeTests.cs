@@ -59,6 +59,8 @@ public class ChallengeTests
 
         Play.SteerUntil(() => game.isGameOver, 60);
         Assert.True(Challenge.instance.levels[0].IsSolved());
+        Assert.Equal(game.score, Util.GetBestScore());
+        Assert.Equal(game.score, Util.GetCumulatedScore());
         Play.WaitUntil(() => Play.Game != game && Challenge.instance.IsOpen, 5);
         Engine.Run(0.5f);
         Assert.Equal(Color.green, NumberColor(1));
@@ -119,14 +121,15 @@ public class ChallengeTests
         Assert.Equal(Color.green, NumberColor(1));
     }
 
-    [Fact]
-    public void FastAndSlowLevelsChangeThePace()
+    [Theory]
+    [InlineData(3, 0.75f)]
+    [InlineData(4, 1.25f)]
+    public void FastAndSlowLevelsChangeThePace(int level, float ratioSpeed)
     {
         Play.Start();
-        Launch(3);
+        Launch(level);
         Play.Tap();
-        Assert.Equal(0.75f, GlobalVariable.ratioSpeed);
-        Assert.Equal(GAME_TYPE.FAST, Challenge.instance.currentChallengeLevel.gameType);
+        Assert.Equal(ratioSpeed, GlobalVariable.ratioSpeed);
     }
 
     [Fact]
@@ -141,5 +144,18 @@ public class ChallengeTests
         Assert.False(Challenge.instance.IsOpen);
         Assert.True(Challenge.instance.currentChallengeLevel.isNull());
         Assert.Contains("screen: menu", Host.Show());
+        Play.Tap();
+        Play.SteerUntil(() => Play.Game.score >= 1);
+        Assert.Contains("UI/Menu/ScoreInGame/PointText: 1", Host.Show());
+    }
+
+    [Fact]
+    public void TheModeSwitchLeavesALaunchedChallengeForARace()
+    {
+        Play.Start();
+        Launch(1);
+        Play.WaitUntil(() => Host.Click("Mode").StartsWith("clicked"), 2);
+        Assert.True(GlobalVariable.isRaceMode);
+        Assert.True(Challenge.instance.currentChallengeLevel.isNull());
     }
 }

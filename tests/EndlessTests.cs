@@ -75,17 +75,6 @@ public class EndlessTests
     }
 
     [Fact]
-    public void WithoutAVideoAMissEndsTheRunAtOnce()
-    {
-        Play.Start();
-        VoodooSauce.RewardedVideoAvailable = false;
-        Play.Tap();
-        Play.MissNext();
-        Play.WaitUntil(() => Play.Game.isGameOver, 1);
-        Assert.DoesNotContain("continue", Host.Show());
-    }
-
-    [Fact]
     public void RestartLoadsTheSceneAgainAndTheMenuShowsTheNewBest()
     {
         Play.Start();
@@ -95,11 +84,15 @@ public class EndlessTests
         Play.MissNext();
         Play.WaitUntil(() => Host.Click("UI/Menu/GameOver/Restart").StartsWith("clicked"), 10);
 
-        Play.WaitUntil(() => Play.Game != first && Host.Show().Contains("TAP TO PLAY"), 5);
+        var fade = Object.FindObjectOfType<DoHideWhenLoadDone>();
+        Play.WaitUntil(() => Play.Game != first, 5);
+        Assert.Equal(1f, fade.image.color.a, 2);
+        Play.WaitUntil(() => Host.Show().Contains("TAP TO PLAY"), 5);
         Assert.Equal(first.score.ToString(), CanvasMenuManager.instance.bestScoreText.text);
         Play.WaitUntil(() => Host.Show().Contains("screen: menu") && !Object.FindObjectOfType<DoHideWhenLoadDone>().canvas.activeSelf, 5);
         Play.Tap();
         Assert.True(Play.Game.isPlaying);
+        Assert.Equal(new object[] { 1, 2 }, Analytics.Events.Where(e => e.Key == "OnGameStart").Select(e => e.Value["count"]));
         Assert.Empty(Engine.Errors);
     }
 
@@ -112,6 +105,8 @@ public class EndlessTests
         var first = Play.Game;
         Play.Tap();
         Play.MissNext();
+        Play.WaitUntil(() => first.isGameOver, 1);
+        Assert.DoesNotContain("continue", Host.Show());
         Play.WaitUntil(() => Play.Game != first, 3);
         Assert.False(Play.Game.isGameOver);
     }
@@ -121,10 +116,11 @@ public class EndlessTests
     {
         Play.Start();
         Play.Tap();
-        var next = Play.NextPlatform();
-        float edge = next.transform.position.x + next.GetCurrentScalePlatform() / 2f;
-        Assert.True(Play.Game.IsOverPlatform(next, edge - 0.001f));
-        Assert.False(Play.Game.IsOverPlatform(next, edge + 0.01f));
+        Play.LandNextBeyondEdge(-0.01f);
+        Assert.True(Play.Game.isPlaying);
+        Assert.Equal(1, Play.Game.score);
+        Play.LandNextBeyondEdge(0.01f);
+        Assert.True(Play.Game.isFalling);
     }
 
     [Fact]
@@ -152,6 +148,7 @@ public class EndlessTests
     {
         Play.Start();
         Play.Tap();
+        Assert.Equal("FEVER", string.Concat(TalroDor.Boing.Bonus.BonusManager.instance.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text)));
         PlayerPrefs.SetInt("BONUS COUNT", 4);
         var next = Play.NextPlatform();
         next.bonus.gameObject.SetActive(true);

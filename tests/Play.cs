@@ -55,13 +55,18 @@ static class Play
     }
 
     /// <summary>Lands on the next row at this offset from its platform's centre (or misses it).</summary>
-    public static void LandNextAt(float offset)
+    public static void LandNextAt(float offset) { LandNext(p => offset); }
+
+    /// <summary>Lands this far beyond the right edge of the next platform, which shrinks as the ball hops.</summary>
+    public static void LandNextBeyondEdge(float beyond) { LandNext(p => p.GetCurrentScalePlatform() / 2f + beyond); }
+
+    static void LandNext(Func<Platform, float> offset)
     {
         int row = Game.row;
         var next = NextPlatform();
         for (int i = 0; i < 120 && Game.isPlaying && Game.row == row; i++)
         {
-            Touch(TouchFor(next.transform.position.x + offset));
+            Touch(TouchFor(next.transform.position.x + offset(next)));
             Engine.Step();
         }
         Engine.PointerUp();
@@ -75,14 +80,14 @@ static class Play
         Assert.True(reached, "condition not reached in " + maxSeconds + " s");
     }
 
-    /// <summary>Holds the touch far beside the next platform until the ball falls.</summary>
+    /// <summary>Holds the touch at the screen's edge away from the next platform (and its race lane) until the ball falls.</summary>
     public static void MissNext()
     {
         SteerUntil(() => Game.isPlaying && NextPlatform() != null);
         for (int i = 0; i < 600 && Game.isPlaying; i++)
         {
             var next = NextPlatform();
-            if (next != null) Touch(TouchFor(next.transform.position.x > 0 ? next.transform.position.x - 5 : next.transform.position.x + 5));
+            if (next != null) Touch(next.transform.position.x > 0 ? 0 : 1);
             Engine.Step();
         }
         Engine.PointerUp();

@@ -39,16 +39,21 @@ public class RaceTests
         float z = bots[0].transform.position.z;
         Play.SteerUntil(() => Play.Game.row >= 3);
         Assert.True(bots[0].transform.position.z > z, "bots hop forward");
-        Assert.Matches(@"^\d/4$", CanvasMenuManager.instance.pointText.text);
-        Assert.Equal(2, GlobalVariable.listPlatform.Count(p => p.gameObject.activeSelf && Mathf.Approximately(p.myPos.z, 2 * GameManager.rowDistance)));
+        var lanes = GlobalVariable.listPlatform.Where(p => p.gameObject.activeSelf && Mathf.Approximately(p.myPos.z, 5 * GameManager.rowDistance)).ToList();
+        Assert.Equal(2, lanes.Count);
+        Assert.All(lanes, p => Assert.Equal(4 * GameManager.rowDistance, p.lastSpawnPlatform.myPos.z));
     }
 
     [Fact]
-    public void ReachingTheLastRowFirstWinsTheRaceLevel()
+    public void AContinueOntoTheLastRowWhileFirstWinsTheRaceLevel()
     {
         StartRace();
         var game = Play.Game;
-        Play.SteerUntil(() => game.isGameOver, 60);
+        Play.SteerUntil(() => game.row == GlobalVariable.GetNumberOfPlatformRaceMode() - 1, 60);
+        foreach (var bot in PoolManager.instance.bots) bot.gameObject.SetActive(false);
+        Play.MissNext();
+        Play.WaitUntil(() => Host.Click("WatchVideo").StartsWith("clicked"), 3);
+        Assert.True(game.isGameOver);
         Assert.Equal(1, game.ranking);
         Assert.Equal(2, GlobalVariable.RACE_LEVEL);
 
@@ -64,9 +69,14 @@ public class RaceTests
         StartRace();
         var game = Play.Game;
         Play.SteerUntil(() => game.row >= 1);
+        Play.MissNext();
+        Play.WaitUntil(() => Host.Show().Contains("continue"), 2);
         var bot = PoolManager.instance.bots.First(b => b.gameObject.activeSelf);
         bot.count = GlobalVariable.GetNumberOfPlatformRaceMode();
-        Play.SteerUntil(() => game.isGameOver, 3);
+        Play.WaitUntil(() => game.isGameOver, 3);
+        Host.Click("WatchVideo");
+        Engine.Run(0.5f);
+        Assert.StartsWith("screen: game over, race mode", Host.Show());
         Assert.True(game.ranking > 1);
         Assert.Equal(1, GlobalVariable.RACE_LEVEL);
         Assert.Equal(1f, PlayerPrefs.GetFloat("GameOverRaceCount", 0));

@@ -71,18 +71,19 @@ public class RewardTests
     public void TheWheelOpensAtTheTargetAndPaysTheRewardItStopsOn()
     {
         Play.Start();
-        GameOverWithCumulatedScore(600);
+        PlayerPrefs.SetInt("Progression_Level", 2);
+        GameOverWithCumulatedScore(1100);
         Assert.Contains("Progression/WheelButton/Label: SPIN THE WHEEL", Host.Show());
         Host.Click("WheelButton");
         Assert.Equal(0, Util.GetCumulatedScore());
-        Assert.Equal(2, PlayerPrefs.GetInt("Progression_Level"));
-        Assert.Contains("UI/Menu/Progression/Level: 2", Host.Show());
+        Assert.Equal(3, PlayerPrefs.GetInt("Progression_Level"));
+        Assert.Contains("UI/Menu/Progression/Level: 3", Host.Show());
 
         Host.Click("WheelOfFortune(Clone)/Launch");
         Engine.Run(3.5f);
         string congratulation = Host.Show().Split('\n').Single(l => l.Contains("Congratulation/Text"));
         int amount = int.Parse(congratulation.Split(' ').Reverse().Skip(1).First());
-        Assert.Contains(amount, new[] { 10, 15, 20, 25, 30, 50 });
+        Assert.Contains(amount, new[] { 20, 30, 40, 50, 60, 100 });
 
         Host.Click("Congratulation/Claim");
         Engine.Run(0.5f);

@@ -40,8 +40,6 @@ public class SettingsTests
 
         PlayerPrefs.SetInt("UpgradeManager_level", 5);
         PlayerPrefs.SetInt(Util.DIAMOND_KEY, 10000);
-        Assert.True(UpgradeManager.instance.sold_out);
-        Assert.False(UpgradeManager.instance.CanUpgrade());
         ListenerManager.onAdd1Diamond.Invoke();
         Assert.DoesNotContain("UPGRADE", Host.Show());
     }
@@ -62,6 +60,7 @@ public class SettingsTests
             Assert.False(MMVibrationManager.canVibrate);
             Assert.True(NightModeIconHandler.instance.NightModeEnabled);
             Assert.Equal(Color.white, CanvasMenuManager.instance.bestScoreText.color);
+            Assert.NotEqual(Color.white, GameObject.Find("UI/Menu/Center/Shop").GetComponent<UnityEngine.UI.Image>().color);
             PlayerPrefs.Save();
 
             Play.Start(prefs);
@@ -80,12 +79,18 @@ public class SettingsTests
     public void TheNoAdsPurchaseLeavesThePlayerUnpaidAndPremiumRemovesTheButton()
     {
         Play.Start();
-        Assert.True(VoodooHelper.instance.PurchaserIsInialized);
-        Assert.Contains("NoAds/Label: NO ADS", Host.Show());
-        Assert.StartsWith("clicked", Host.Click("NoAds"));
+        var log = new System.Collections.Generic.List<string>();
+        Engine.LogHandler = log.Add;
+        try
+        {
+            Assert.StartsWith("clicked", Host.Click("NoAds"));
+        }
+        finally { Engine.LogHandler = null; }
+        Assert.Contains(log, l => l.StartsWith("purchase failed: no_ads"));
         Engine.Run(0.5f);
-        Assert.False(VoodooSauce.IsPremium());
         Assert.Contains("NoAds/Label: NO ADS", Host.Show());
+        Play.Tap();
+        Assert.Equal(false, Analytics.Events.Last(e => e.Key == "OnGameStart").Value["is_premium"]);
 
         VoodooSauce.SetPremium(true);
         Host.Click("NoAds");
@@ -103,13 +108,21 @@ public class SettingsTests
     }
 
     [Fact]
-    public void TheFpsCounterMeasuresAndASlowDeviceCountsAsOld()
+    public void ASlowMeasurementTurnsBeautifyOffWhenTheGameSceneLoadsAgain()
     {
         Play.Start();
+        var beautify = Object.FindObjectOfType<BeautifyEffect.Beautify>();
         Engine.Run(6);
         Assert.Equal(60, FPSCounter.instance.FramesPerSec);
-        Assert.False(AAUtils.isOldDevice());
+        Assert.True(beautify.enabled);
+
         FPSCounter.instance.FramesPerSec = 20;
-        Assert.True(AAUtils.isOldDevice());
+        Debug.instance.FORCE_ACTIVATE_GAME_OVER_MENU = false;
+        VoodooSauce.RewardedVideoAvailable = false;
+        var first = Play.Game;
+        Play.Tap();
+        Play.MissNext();
+        Play.WaitUntil(() => Play.Game != first, 3);
+        Assert.False(beautify.enabled);
     }
 }

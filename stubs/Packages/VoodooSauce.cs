@@ -1,7 +1,8 @@
 // Stand-in for the ad and billing SDK. A rewarded video is available and, once shown, reports
 // that it was watched, unless RewardedVideoAvailable is turned off. Cross-promotion shows
-// nothing. Billing answers unpaid: the purchase set-up succeeds, Purchase pays nothing and the
-// player is never premium; only a test's own call (SetPremium) may change that.
+// nothing. Billing answers unpaid: the purchase set-up succeeds, Purchase reports a failure to the
+// handler the set-up was given and the player is never premium; only a test's own call
+// (SetPremium) may change that. The SDK counts the games started under its own saved key.
 using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -12,6 +13,7 @@ public static class VoodooSauce
     /// <summary>Setting: whether a rewarded video can be shown.</summary>
     public static bool RewardedVideoAvailable = true;
     static bool premium;
+    static Action<string, PurchaseFailureReason> onPurchaseFailure;
 
     internal static void SetPremium(bool value) { premium = value; }
 
@@ -25,9 +27,15 @@ public static class VoodooSauce
 
     public static void HideCrossPromo() { }
 
-    public static void InitializePurchase(Action onSuccess, Action<InitializationFailureReason> onFailure) { onSuccess?.Invoke(); }
+    public static void InitializePurchase(Action onSuccess, Action<InitializationFailureReason> onFailure, Action<string, PurchaseFailureReason> onPurchaseFailure)
+    {
+        VoodooSauce.onPurchaseFailure = onPurchaseFailure;
+        onSuccess?.Invoke();
+    }
 
-    public static void Purchase(string productId) { }
+    public static void Purchase(string productId) { onPurchaseFailure?.Invoke(productId, PurchaseFailureReason.PurchasingUnavailable); }
+
+    public static void GameStarted() { PlayerPrefs.SetInt("VoodooSauce_GameCount", PlayerPrefs.GetInt("VoodooSauce_GameCount", 0) + 1); }
 }
 
 public class VoodooSauceABTesting : MonoBehaviour

@@ -98,7 +98,6 @@ namespace UnityEngine
                 building = null;
                 foreach (var go in built) if (!go.destroyed && go.activeInHierarchy) WakeObject(go);
                 sceneLoaded = true;
-                op.isDone = true;
             }
         }
 
@@ -364,9 +363,9 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Coroutine only)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (var co in coroutines) if (co.owner == owner && (only == null || co == only)) co.done = true;
+            foreach (var co in coroutines) if (co.owner == owner) co.done = true;
         }
 
         static void Resume(Coroutine co)
@@ -531,7 +530,6 @@ namespace UnityEngine
     {
         internal readonly int buildIndex;
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
         internal AsyncOperation(int buildIndex) { this.buildIndex = buildIndex; }
     }
 }

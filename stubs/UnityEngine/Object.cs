@@ -192,9 +192,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, routine); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
         public static void print(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
     }

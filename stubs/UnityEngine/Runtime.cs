@@ -192,10 +192,9 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
         public void Play(bool withChildren = true) { isPlaying = true; }
-        public void Clear(bool withChildren = true) { particleCount = 0; }
-        public void Emit(int count) { particleCount += count; }
+        public void Clear(bool withChildren = true) { }
+        public void Emit(int count) { }
     }
 
     public class CanvasGroup : Behaviour

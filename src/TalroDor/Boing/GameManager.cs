@@ -122,11 +122,30 @@ namespace TalroDor.Boing
             ListenerManager.onDespawPlatform.RemoveListener(OnDespawPlatform);
         }
 
-        void OnBlockTouch(bool block) { blockTouch = block; }
-        void OnClickDailyGiftStart() { dailyGiftOpen = true; }
-        void OnClickDailyGiftEnd() { dailyGiftOpen = false; }
-        void OnFeverModeStart() { GlobalVariable.isFeverMode = true; }
-        void OnFeverModeEnd() { GlobalVariable.isFeverMode = false; }
+        void OnBlockTouch(bool block)
+        {
+            blockTouch = block;
+        }
+
+        void OnClickDailyGiftStart()
+        {
+            dailyGiftOpen = true;
+        }
+
+        void OnClickDailyGiftEnd()
+        {
+            dailyGiftOpen = false;
+        }
+
+        void OnFeverModeStart()
+        {
+            GlobalVariable.isFeverMode = true;
+        }
+
+        void OnFeverModeEnd()
+        {
+            GlobalVariable.isFeverMode = false;
+        }
 
         /// <summary>
         /// Passed platforms recycle themselves oldest first; they leave the platforms in play.
@@ -208,8 +227,10 @@ namespace TalroDor.Boing
                 }
             }
 
+            CanvasMenuManager.instance.pointText.transform.localScale = Vector3.one * (GlobalVariable.isRaceMode ? .5f : 1);
             FormulaHelper.numberOfPlay++;
             ListenerManager.onGameStart.Invoke();
+            VoodooSauce.GameStarted();
             EventManager.OnGameStart();
 
             if (GlobalVariable.isRaceMode)
@@ -279,7 +300,7 @@ namespace TalroDor.Boing
         /// The ball lands when its centre is over the platform's top: within half the platform's
         /// width of its centre, edge included.
         /// </summary>
-        public bool IsOverPlatform(Platform platform, float x)
+        bool IsOverPlatform(Platform platform, float x)
         {
             return Mathf.Abs(x - platform.transform.position.x) <= platform.GetCurrentScalePlatform() / 2f;
         }
@@ -344,20 +365,30 @@ namespace TalroDor.Boing
                 UpdateRanking();
             }
 
-            if (row >= lastRow)
+            if (!EndIfLastRow())
             {
-                if (GlobalVariable.isRaceMode)
-                {
-                    GameOverRace();
-                }
-                else
-                {
-                    EndlessLevelDone();
-                }
-                return;
+                SpawnAhead();
             }
+        }
 
-            SpawnAhead();
+        /// <summary>
+        /// On the last row the race or the level is over.
+        /// </summary>
+        bool EndIfLastRow()
+        {
+            if (row < lastRow)
+            {
+                return false;
+            }
+            if (GlobalVariable.isRaceMode)
+            {
+                GameOverRace();
+            }
+            else
+            {
+                EndlessLevelDone();
+            }
+            return true;
         }
 
         /// <summary>
@@ -466,7 +497,9 @@ namespace TalroDor.Boing
             Platform linked = null;
             if (GlobalVariable.isRaceMode && spawnRow > 0)
             {
+                Platform previous = lastSpawnPlatform;
                 linked = PlacePlatform(position + Vector3.right * 2.5f, null);
+                lastSpawnPlatform = previous;
                 position -= Vector3.right * 2.5f;
             }
             return PlacePlatform(position, linked);
@@ -509,7 +542,7 @@ namespace TalroDor.Boing
 
         void OfferContinue()
         {
-            if (usedContinue)
+            if (usedContinue || isGameOver)
             {
                 GameOver();
                 return;
@@ -523,7 +556,7 @@ namespace TalroDor.Boing
         /// </summary>
         void OnContinueAnswer(bool success)
         {
-            if (!success)
+            if (!success || isGameOver)
             {
                 GameOver();
                 return;
@@ -540,7 +573,10 @@ namespace TalroDor.Boing
             hopFrom = position;
             hopTime = 0;
             isPlaying = true;
-            SpawnAhead();
+            if (!EndIfLastRow())
+            {
+                SpawnAhead();
+            }
         }
 
         void SaveScore()
@@ -553,7 +589,7 @@ namespace TalroDor.Boing
             PlayerPrefs.Save();
         }
 
-        public void GameOver()
+        void GameOver()
         {
             if (isGameOver)
             {
@@ -609,13 +645,13 @@ namespace TalroDor.Boing
         }
 
         /// <summary>
-        /// The scene loads once the fade has covered the screen.
+        /// The scene is held back while the fade covers the screen and loads once it has.
         /// </summary>
         public void SetCanContinueAfterFade(bool canContinue)
         {
-            if (canContinue && _async != null)
+            if (_async != null)
             {
-                _async.allowSceneActivation = true;
+                _async.allowSceneActivation = canContinue;
             }
         }
 
@@ -643,6 +679,8 @@ namespace TalroDor.Boing
 
             isGameOver = true;
             isPlaying = false;
+            SaveScore();
+            CanvasMenuManager.instance.OnGameOver();
             AnimPlayerSuccess(null, () => ReloadScene(false));
         }
 
@@ -654,7 +692,7 @@ namespace TalroDor.Boing
             GameOver();
         }
 
-        public void OnAdd1Diamond()
+        void OnAdd1Diamond()
         {
             SpawnDiamondSuccess(1, false);
         }
@@ -721,7 +759,7 @@ namespace TalroDor.Boing
 
         /// <summary>
         /// The first racer reached the last row: first place wins the race level, any other
-        /// place ends the run as a lost race.
+        /// place ends the run as a lost race. A fallen ball's continue offer is closed.
         /// </summary>
         public void GameOverRace()
         {
@@ -730,6 +768,10 @@ namespace TalroDor.Boing
                 return;
             }
 
+            if (isFalling)
+            {
+                ContinueManager.instance.OnClickedClose();
+            }
             UpdateRanking();
             raceWon = ranking == 1;
             if (raceWon)

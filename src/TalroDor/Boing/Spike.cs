@@ -29,11 +29,7 @@ namespace TalroDor.Boing
 
         public void DOColorUpdate()
         {
-            Platform platform = GetComponentInParent<Platform>();
-            if (platform != null)
-            {
-                m_meshRenderer.material.color = platform.GetMaterial().color;
-            }
+            m_meshRenderer.material.color = GetComponentInParent<Platform>().GetMaterial().color;
         }
     }
 }

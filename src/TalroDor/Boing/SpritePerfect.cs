@@ -24,11 +24,6 @@ namespace TalroDor.Boing
         public void DOSpritePerfectEffect()
         {
             Platform platform = GetComponentInParent<Platform>();
-            if (platform == null)
-            {
-                return;
-            }
-
             Transform effect = platform.spritePerfectEffect.transform;
             effect.DOKill();
             effect.localScale = Vector3.one;

@@ -54,11 +54,6 @@ namespace TalroDor.Boing
         /// </summary>
         public void DoUpgrade()
         {
-            if (!CanUpgrade())
-            {
-                return;
-            }
-
             PlayerPrefs.SetInt(Util.DIAMOND_KEY, Util.GetDiamond() - price);
             TalroDor.Shop.StoreManager.coins = Util.GetDiamond();
             level += 1;
