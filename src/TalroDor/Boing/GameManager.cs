@@ -585,7 +585,7 @@ namespace TalroDor.Boing
             {
                 PlayerPrefs.SetInt(Util.BEST_SCORE_KEY, score);
             }
-            PlayerPrefs.SetInt(Util.CUMULATED_SCORE_KEY, Util.GetCumulatedScore() + score);
+            Util.ForceCumulatedScore(Util.GetCumulatedScore() + score);
             PlayerPrefs.Save();
         }
 
