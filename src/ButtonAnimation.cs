@@ -36,6 +36,15 @@ public class ButtonAnimation : MonoBehaviour
         ListenerManager.onUpdateWorldBuilder.AddListener(OnUpdateWorldBuilder);
     }
 
+    private void OnDestroy()
+    {
+        ListenerManager.onGameStart.RemoveListener(OnGameStart);
+        ListenerManager.onSceneLoaded.RemoveListener(OnGameOver);
+        ListenerManager.onGameOver.RemoveListener(OnGameOver);
+        ListenerManager.onSceneLoading.RemoveListener(OnGameOver);
+        ListenerManager.onUpdateWorldBuilder.RemoveListener(OnUpdateWorldBuilder);
+    }
+
     void OnUpdateWorldBuilder(int level)
     { }
 

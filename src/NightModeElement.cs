@@ -38,6 +38,11 @@ public class NightModeElement : MonoBehaviour
         OnChangeColor(NightModeIconHandler.instance.NightModeEnabled);
     }
 
+    void OnDestroy()
+    {
+        ListenerManager.onNightMode.RemoveListener(OnChangeColor);
+    }
+
     public void OnChangeColor(bool nightModeEnabled)
     {
         if (tmProUgui)

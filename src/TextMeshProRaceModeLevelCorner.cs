@@ -13,11 +13,24 @@ public class TextMeshProRaceModeLevelCorner : MonoBehaviour
         while (ListenerManager.instance == null) {
             yield return null;
         }
-        ListenerManager.onRaceModeClicked.AddListener((bool b) => {Refresh ();});
+        ListenerManager.onRaceModeClicked.AddListener(OnRaceModeClicked);
         ListenerManager.onGameStart.AddListener(Refresh);
         ListenerManager.onSceneLoaded.AddListener(Refresh);
         ListenerManager.onSceneLoading.AddListener(Refresh);
         Refresh ();  
+    }
+
+    void OnDestroy()
+    {
+        ListenerManager.onRaceModeClicked.RemoveListener(OnRaceModeClicked);
+        ListenerManager.onGameStart.RemoveListener(Refresh);
+        ListenerManager.onSceneLoaded.RemoveListener(Refresh);
+        ListenerManager.onSceneLoading.RemoveListener(Refresh);
+    }
+
+    void OnRaceModeClicked(bool b)
+    {
+        Refresh ();
     }
 
     private void Refresh(){

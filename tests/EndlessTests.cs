@@ -79,7 +79,10 @@ public class EndlessTests
     {
         Play.Start();
         Play.Tap();
+        var pool = PoolManager.instance;
+        pool.platforms[pool.countPlatformSpawn % pool.platforms.Count].gameObject.SetActive(true);
         Play.SteerUntil(() => Play.Game.score >= 2);
+        Assert.True(pool.platforms.Count > 100, "a busy slot makes a new platform");
         var first = Play.Game;
         Play.MissNext();
         Play.WaitUntil(() => Host.Click("UI/Menu/GameOver/Restart").StartsWith("clicked"), 10);
@@ -88,6 +91,7 @@ public class EndlessTests
         Play.WaitUntil(() => Play.Game != first, 5);
         Assert.Equal(1f, fade.image.color.a, 2);
         Play.WaitUntil(() => Host.Show().Contains("TAP TO PLAY"), 5);
+        Assert.DoesNotContain(pool.platforms, p => p == null);
         Assert.Equal(first.score.ToString(), CanvasMenuManager.instance.bestScoreText.text);
         Play.WaitUntil(() => Host.Show().Contains("screen: menu") && !Object.FindObjectOfType<DoHideWhenLoadDone>().canvas.activeSelf, 5);
         Play.Tap();
@@ -138,6 +142,7 @@ public class EndlessTests
         Assert.True(shrunk < 3.8f);
         var next = Play.NextPlatform();
         next.particleEffectScaleToPick.SetActive(true);
+        GlobalVariable.listPlatform.Last().gameObject.SetActive(false);
         Play.LandNextAt(0);
         Assert.False(next.particleEffectScaleToPick.activeSelf);
         Play.SteerUntil(() => GlobalVariable.currentScalePlatform > 3.8f, 3);
@@ -156,6 +161,7 @@ public class EndlessTests
         Assert.True(GlobalVariable.isFeverMode);
         Play.SteerUntil(() => !GlobalVariable.isFeverMode, 10);
         Assert.True(Play.Game.isPlaying);
+        Assert.Equal(Vector3.one, TalroDor.Boing.Bonus.BonusManager.instance.rect.localScale);
     }
 
     [Fact]

@@ -72,7 +72,7 @@ public class RaceTests
         Play.MissNext();
         Play.WaitUntil(() => Host.Show().Contains("continue"), 2);
         var bot = PoolManager.instance.bots.First(b => b.gameObject.activeSelf);
-        bot.count = GlobalVariable.GetNumberOfPlatformRaceMode();
+        bot.count = GlobalVariable.GetNumberOfPlatformRaceMode() - 1;
         Play.WaitUntil(() => game.isGameOver, 3);
         Host.Click("WatchVideo");
         Engine.Run(0.5f);
@@ -80,6 +80,7 @@ public class RaceTests
         Assert.True(game.ranking > 1);
         Assert.Equal(1, GlobalVariable.RACE_LEVEL);
         Assert.Equal(1f, PlayerPrefs.GetFloat("GameOverRaceCount", 0));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -32,6 +32,13 @@ namespace TalroDor.Boing
             this.Refresh();
         }
 
+        void OnDestroy()
+        {
+            ListenerManager.onSceneLoaded.RemoveListener(this.Refresh);
+            ListenerManager.onAdd1Diamond.RemoveListener(this.Refresh);
+            ListenerManager.onDiamiond.RemoveListener(this.OnAdd1Diamond);
+            ListenerManager.onUpdateWorldBuilderDone.RemoveListener(OnUpdateWorldBuilderDone);
+        }
 
         void OnDiamiond()
         {

@@ -93,11 +93,11 @@ namespace TalroDor.Boing
                         float maxCopy = Util.GetRandomNumber(0, max);
                         maxCopy *= platformParent.cube.localScale.x / platformParent.defaultScale.x;
 
-                        // The yoyo path uses the unscaled -1.6 to 1.6, with 2 s per sweep, looping
+                        // The yoyo path spans the width-scaled range, with 2 s per sweep, looping
                         // forever.
-                        a.x = -max;
+                        a.x = -maxCopy;
                         transform.localPosition = a;
-                        transform.DOLocalMoveX(max, 2.0f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
+                        transform.DOLocalMoveX(maxCopy, 2.0f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
 
                     }
                    

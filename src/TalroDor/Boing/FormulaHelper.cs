@@ -5,6 +5,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
@@ -61,6 +62,8 @@ namespace TalroDor.Boing
         void OnDestroy()
         {
             ListenerManager.onGameStart.RemoveListener(DOScaleTween);
+            ListenerManager.onFeverModeStart.RemoveListener(OnFeverModeStart);
+            ListenerManager.onFeverModeEnd.RemoveListener(OnFeverModeEnd);
         }
 
         void OnApplicationQuit()
@@ -346,13 +349,14 @@ namespace TalroDor.Boing
             }
             tweenerScaleAnimPlatform = new List<Tweener>();
             var i = 0;
+            int activeCount = listPlatform.Count(p => p.gameObject.activeInHierarchy);
             // Only active platforms animate and take a delay slot, each starting 0.1 s after the
-            // previous one.
+            // previous one; the last active one restarts the shrink.
             foreach (Platform p in listPlatform)
             {
                 if (p.gameObject.activeInHierarchy)
                 {
-                    DOScaleAnim(p, i, i == listPlatform.Count - 1);
+                    DOScaleAnim(p, i, i == activeCount - 1);
                     i++;
                 }
             }

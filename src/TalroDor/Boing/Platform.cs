@@ -230,6 +230,7 @@ public class Platform : MonoBehaviour, IPlatform {
 		ListenerManager.onFeverCountdown.AddListener(SetCubeScaleFEVER);
 		ListenerManager.onFeverModeStart.AddListener(OnFeverModeStart);
 		ListenerManager.onFeverModeEnd.AddListener(OnFeverModeEnd);
+		listenerInitialised = true;
 	}
 
 	void OnBounce()

@@ -417,11 +417,11 @@ namespace TalroDor.Boing
             
             
             // Only the one slot under the cursor is checked; if it is still active, a new platform
-            // is made rather than searching further. Unlike other clones it is not parented to the
-            // pool.
+            // is made rather than searching further.
             if (platform.gameObject.activeInHierarchy)
             {
                 var clone = Instantiate(platformPrefab);
+                clone.transform.SetParent(transform, false);
                 platform = clone.GetComponent<Platform>();
 
                 platforms.Add(platform);

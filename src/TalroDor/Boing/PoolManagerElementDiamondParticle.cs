@@ -13,6 +13,11 @@ namespace TalroDor.Boing
             ListenerManager.onAnimFadeInEnd.AddListener(onAnimFadeInEnd);
         }
 
+        void OnDestroy ()
+        {
+            ListenerManager.onAnimFadeInEnd.RemoveListener(onAnimFadeInEnd);
+        }
+
         /// <summary>
         /// Returns this diamond effect to the free state that GetDiamondParticle looks for.
         /// </summary>

@@ -11,6 +11,11 @@ namespace TalroDor.Boing
             ListenerManager.onAnimFadeInEnd.AddListener(onAnimFadeInEnd);
         }
 
+        void OnDestroy ()
+        {
+            ListenerManager.onAnimFadeInEnd.RemoveListener(onAnimFadeInEnd);
+        }
+
         /// <summary>
         /// Hides and clears confetti so the pool sees it as free again.
         /// </summary>

@@ -15,6 +15,11 @@ namespace TalroDor.Boing
             ListenerManager.onAnimFadeInEnd.AddListener(onAnimFadeInEnd);
         }
 
+        void OnDestroy ()
+        {
+            ListenerManager.onAnimFadeInEnd.RemoveListener(onAnimFadeInEnd);
+        }
+
         /// <summary>
         /// Hides the label and clears its mesh so it is free for reuse.
         /// </summary>

@@ -18,9 +18,11 @@ namespace TalroDor.Shop
         public Text textNumBadge;
         void Start()
         {
-			ListenerManager.onSceneLoaded.AddListener(() => {
-				Refresh();
-			});
+			ListenerManager.onSceneLoaded.AddListener(Refresh);
+        }
+        void OnDestroy()
+        {
+            ListenerManager.onSceneLoaded.RemoveListener(Refresh);
         }
         public void Refresh()
         {

@@ -81,6 +81,7 @@ namespace TalroDor.Shop
                 fillImageShop.Refresh(nums[0], nums[1]);
             }
             text.text = s;
+            imageKnife.gameObject.SetActive(true);
             imageKnife.sprite = _knife;
             canvasGroup.DOKill();
             canvasGroup.alpha = 0; 

@@ -191,7 +191,8 @@ namespace TalroDor.Shop
             
             RefreshFillImage();
             m_store.SetActive(true);
-            // Starts transparent and fades in after a short delay.
+            // Starts transparent and fades in after a short delay; a pending close fade is stopped.
+            m_store.GetComponentInParent<CanvasGroup>().DOKill();
             m_store.GetComponentInParent<CanvasGroup>().alpha = 0;
             m_store.GetComponentInParent<CanvasGroup>().DOFade(1, 0.3f).SetDelay(0.1f);
             SelectLastSelected(false);
@@ -201,6 +202,7 @@ namespace TalroDor.Shop
         }
         public void OnClickedOpenShop()
         {
+            m_store.GetComponentInParent<CanvasGroup>().DOKill();
             m_store.SetActive(true);
             RefreshBadgeIcon();
         }

@@ -346,6 +346,7 @@ namespace TalroDor.Boing.Bonus
 			ListenerManager.onFeverModeEnd.Invoke ();
 			ListenerManager.onPerfectScale.Invoke (true);
 			SetAnchor ();
+			rect.localScale = Vector3.one;
 		}
 		void OnCollectBonus2(int i)
 		{

@@ -562,6 +562,8 @@ namespace TalroDor.Boing.Challenges
                 return;
             }
             RemoveAllListener();
+            ListenerManager.onSceneLoaded.RemoveListener(OnSceneLoaded);
+            ListenerManager.onClickedChallengeCameraType.RemoveListener(OnChangeChallengeCamera);
         }
 
         /// <summary>

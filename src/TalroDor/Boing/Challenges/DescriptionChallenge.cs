@@ -66,16 +66,18 @@ namespace TalroDor.Boing.Challenges
 
         public void Hide() {
 
-            // Already hidden or almost hidden, so no new fade is started.
-            if ( canvasGroup.alpha <= 0.1f )
+            // Already hidden or almost hidden, so no new fade is started; a fade-in that has just
+            // begun is stopped.
+            if ( canvasGroup.alpha <= 0.1f ) {
+                ForceHide();
                 return;
+            }
 
             canvasGroup.DOKill();
             canvasGroup.interactable = false;
             canvasGroup.blocksRaycasts = false;
-            // Unlike ShowText this fade runs on scaled time, so with timeScale 0 it does not
-            // advance.
-            canvasGroup.DOFade(0, fadeTime).SetEase(Ease.Linear).OnComplete(()=>{
+            // Like ShowText this fade runs on unscaled time, so it also ends while paused.
+            canvasGroup.DOFade(0, fadeTime).SetUpdate(true).SetEase(Ease.Linear).OnComplete(()=>{
                 canvasGroup.alpha = 0;
                 canvasGroup.interactable = false;
                 canvasGroup.blocksRaycasts = false;

@@ -226,6 +226,8 @@ namespace TalroDor.Boing.Race
             transform.DOKill();
             platformFounded.Clear();
             platform = null;
+            timerOffScreen = 0f;
+            speedMultiplicator = 1f;
 
             gameManager = null;
 
@@ -294,6 +296,7 @@ namespace TalroDor.Boing.Race
             }
 
             gameManager = null;
+            platform = null;
 
             // Retries each frame until a platform exists on the start row, snapping the bot onto
             // it.
@@ -409,7 +412,8 @@ namespace TalroDor.Boing.Race
 
                 if (gameManager == null) return;
                 gameManager.GameOverRace();
-                transform.DOMoveY(platform.transform.position.y, .3f).SetUpdate(true);
+                if (platform != null)
+                    transform.DOMoveY(platform.transform.position.y, .3f).SetUpdate(true);
             }
             else
             {

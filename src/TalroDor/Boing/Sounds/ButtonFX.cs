@@ -19,8 +19,8 @@ namespace TalroDor.Boing.Sounds
 
         IEnumerator Start()
         {
-            // Loop ends once either instance exists, not necessarily SoundManager.
-            while (SoundManager.instance == null && ListenerManager.instance == null)
+            // Loop ends once both instances exist.
+            while (SoundManager.instance == null || ListenerManager.instance == null)
             {
                 yield return null;
             }
