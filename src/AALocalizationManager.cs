@@ -21,8 +21,7 @@ public class AALocalizationManager : MonoBehaviour {
     /// </summary>
     public string Translate(string s)
     {
-        string result = LocalizationManager.GetTranslation(s);
-        return result;
+        return LocalizationManager.GetTranslation(s);
     }
 	
 }

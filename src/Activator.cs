@@ -9,7 +9,7 @@ public class Activator : MonoBehaviour {
 	void Awake()
 	{
 		foreach (GameObject g in list) {
-			g.gameObject.SetActive (true);
+			g.SetActive (true);
 		}
 	}
 }

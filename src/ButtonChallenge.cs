@@ -59,15 +59,15 @@ public class ButtonChallenge : MonoBehaviour
         textLevelNumber.SetText((i + 1).ToString());
         textLevelNumber.color = (challengeLevel.IsSolved()) ? Color.green : Color.white;
 
-        Game_Type_Classic.SetActive((challengeLevel.gameType == GAME_TYPE.CLASSIC) ? true : false);
-        Game_Type_CrazyPlatform.SetActive((challengeLevel.gameType == GAME_TYPE.CRAZY_PLATFORM) ? true : false);
-        Game_Type_CrazyFast.SetActive((challengeLevel.gameType == GAME_TYPE.FAST) ? true : false);
-        Game_Type_CrazySlow.SetActive((challengeLevel.gameType == GAME_TYPE.SLOW) ? true : false);
+        Game_Type_Classic.SetActive(challengeLevel.gameType == GAME_TYPE.CLASSIC);
+        Game_Type_CrazyPlatform.SetActive(challengeLevel.gameType == GAME_TYPE.CRAZY_PLATFORM);
+        Game_Type_CrazyFast.SetActive(challengeLevel.gameType == GAME_TYPE.FAST);
+        Game_Type_CrazySlow.SetActive(challengeLevel.gameType == GAME_TYPE.SLOW);
 
-        Challenge_Type_GetXPoint.SetActive((challengeLevel.challengeType == CHALLENGE_TYPE.GET_X_POINT) ? true : false);
-        Challenge_Type_DontMissDiamond.SetActive((challengeLevel.challengeType == CHALLENGE_TYPE.DONT_MISS_ANY_DIAMONDS) ? true : false);
-        Challenge_Type_DontTouchDiamond.SetActive((challengeLevel.challengeType == CHALLENGE_TYPE.MISS_ALL_DIAMONDS) ? true : false);
-        Challenge_Type_DontMissPerfect.SetActive((challengeLevel.challengeType == CHALLENGE_TYPE.ONLY_PERFECT) ? true : false);
-        Challenge_Type_DontTouchPerfect.SetActive((challengeLevel.challengeType == CHALLENGE_TYPE.NO_PERFECT) ? true : false);
+        Challenge_Type_GetXPoint.SetActive(challengeLevel.challengeType == CHALLENGE_TYPE.GET_X_POINT);
+        Challenge_Type_DontMissDiamond.SetActive(challengeLevel.challengeType == CHALLENGE_TYPE.DONT_MISS_ANY_DIAMONDS);
+        Challenge_Type_DontTouchDiamond.SetActive(challengeLevel.challengeType == CHALLENGE_TYPE.MISS_ALL_DIAMONDS);
+        Challenge_Type_DontMissPerfect.SetActive(challengeLevel.challengeType == CHALLENGE_TYPE.ONLY_PERFECT);
+        Challenge_Type_DontTouchPerfect.SetActive(challengeLevel.challengeType == CHALLENGE_TYPE.NO_PERFECT);
     }
 }

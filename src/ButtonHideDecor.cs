@@ -15,8 +15,7 @@ public class ButtonHideDecor : MonoBehaviour
     { 
         get
         {
-            var state = PlayerPrefs.GetInt("ButtonHideDecor", 1);
-            return state == 1;
+            return PlayerPrefs.GetInt("ButtonHideDecor", 1) == 1;
         }
 
         set

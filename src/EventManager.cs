@@ -17,7 +17,7 @@ public class EventManager
     /// </summary>
     static int count { get { return PlayerPrefs.GetInt("VoodooSauce_GameCount", 0); } }
     static int diamond { get { return Util.GetDiamond(); } }
-    static int BONUS { get { int res = PlayerPrefs.GetInt("BONUS COUNT", 0); return res;  } }
+    static int BONUS { get { return PlayerPrefs.GetInt("BONUS COUNT", 0); } }
     
     /// <summary>
     /// When nothing is stored, both the character and the platform fall back to the same default

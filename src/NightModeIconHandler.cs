@@ -25,8 +25,7 @@ public class NightModeIconHandler : MonoBehaviour
     {
         get
         {
-            bool nightModeEnabled = PlayerPrefs.GetInt("NightModeEnabled", 0) == 1;
-            return nightModeEnabled;
+            return PlayerPrefs.GetInt("NightModeEnabled", 0) == 1;
         }
         set { PlayerPrefs.SetInt("NightModeEnabled", value ? 1 : 0); }
     }

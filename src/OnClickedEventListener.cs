@@ -40,8 +40,6 @@ public class OnClickedEventListener : MonoBehaviour
 
     private void OnClicked()
     {
-        EventManager
-
-            .OnClicked(name);
+        EventManager.OnClicked(name);
     }
 }

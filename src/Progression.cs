@@ -162,7 +162,7 @@ public class Progression : MonoBehaviour
         }
         catch (System.Exception) { diamond_string = "diamonds"; }
 
-        var text = string.Format("{0}\n{1} {2}", congratulation_string, ((int)q.Probability).ToString(), diamond_string.ToString());
+        var text = string.Format("{0}\n{1} {2}", congratulation_string, ((int)q.Probability).ToString(), diamond_string);
         textCongratulation.SetText(text);
 
         imageCongratulation.SetActive(true);

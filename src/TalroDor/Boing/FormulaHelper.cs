@@ -82,7 +82,7 @@ namespace TalroDor.Boing
         {
             // Sideways range grows by one unit per spawned platform and caps at 6, e.g. 3 spawns
             // give a range of 3, 10 give 6.
-            posMax = Mathf.Min(6, (1 * (float)spawnPlatformCount) / minCountPosMax);
+            posMax = Mathf.Min(6, spawnPlatformCount / minCountPosMax);
 
             //LEFT / RIGHT
             if (AAUtils.GetRandom100() < 40)
@@ -434,7 +434,6 @@ namespace TalroDor.Boing
             aaColors.Add(c);
             Color co = c.GetColor();
 
-            int idc = 0;
             foreach (Platform p in listPlatform)
             {
                 if (p.gameObject.activeInHierarchy)
@@ -451,8 +450,6 @@ namespace TalroDor.Boing
                 {
                     p.SetMaterial(plateformMaterial);
                 }
-
-                idc++;
             }
 
             plateformMaterial.color = co;

@@ -54,7 +54,7 @@ public class Platform : MonoBehaviour, IPlatform {
 	public void ActivateFlag()
 	{
 
-		flag.gameObject.SetActive(true);
+		flag.SetActive(true);
 
 		activateParticleScale = false;
 		activateDiamond = false;

@@ -56,8 +56,7 @@ namespace TalroDor.Menu
             {
                 if (!SystemInfo.supportsVibration) return false;
 
-                int i = PlayerPrefs.GetInt("VIBRATION", 1);
-                return i == 1;
+                return PlayerPrefs.GetInt("VIBRATION", 1) == 1;
             }
         }
 

@@ -4,20 +4,18 @@ using UnityEngine.UI;
 namespace TalroDor.Shop
 {
     /// <summary>
-    /// Progress bar scaled along X by num1/num2, e.g. 3 of 12 gives 0.25.
+    /// Progress bar scaled along X by count/total, e.g. 3 of 12 gives 0.25.
     /// </summary>
     public class FillImageShop : MonoBehaviour
     {
         public Transform unlockablesParent;
         public RectTransform ImageToScale;
         public Text textRatio;
-        public void Refresh(int num1, int num2)
+        public void Refresh(int count, int total)
         {
-            textRatio.text = num1 + " / " + num2;
-            float f1 = num1;
+            textRatio.text = count + " / " + total;
             // Converted to float so the ratio is not truncated by integer division.
-            float f2 = num2;
-            ImageToScale.localScale = new Vector3(f1/f2, 1,1);
+            ImageToScale.localScale = new Vector3((float)count / total, 1,1);
             
         }
     }

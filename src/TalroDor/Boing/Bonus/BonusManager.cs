@@ -259,8 +259,7 @@ namespace TalroDor.Boing.Bonus
 		}
 		public int GetBonusCount()
 		{
-			var count = PlayerPrefs.GetInt ("BONUS COUNT", 0);
-			return count;
+			return PlayerPrefs.GetInt ("BONUS COUNT", 0);
 		}
 		void OnCollectBonus()
 		{

@@ -202,7 +202,7 @@ namespace TalroDor.Boing.Race
             gameObject.SetActive(true);
             startPosition = 3 * _startPosition + 1;
             count = startPosition;
-            transform.position = Vector3.forward * 5f * (float) (count);
+            transform.position = Vector3.forward * 5f * count;
             StopAllCoroutines();
             StartCoroutine(DOStart());
         }
