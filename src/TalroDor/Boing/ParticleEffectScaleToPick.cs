@@ -73,11 +73,11 @@ void DOMove()
 		}
 
 		
-		ParticleSystem tempP = PoolManager.instance.GetExplosionParticle();
-        tempP.transform.position = transform.position;
-        tempP.Emit(Random.Range(3,7));
-		tempP.Play(true);
-		tempP.gameObject.SetActive(true);
+		ParticleSystem explosionParticle = PoolManager.instance.GetExplosionParticle();
+        explosionParticle.transform.position = transform.position;
+        explosionParticle.Emit(Random.Range(3,7));
+		explosionParticle.Play(true);
+		explosionParticle.gameObject.SetActive(true);
         
 		// Hides the parent object, not just this pickup, so the whole pickup disappears.
 		parent.SetActive(false);

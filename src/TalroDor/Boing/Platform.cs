@@ -831,8 +831,8 @@ public class Platform : MonoBehaviour, IPlatform {
 
 		float defaultPos = myPos.x;
 		
-		// The platform swings back and forth between targetDef and yepp, one moveAmplitude on each
-		// side of myPos.x. For example, with myPos.x 0, amplitude 2 and direction 1, it swings
+		// The platform swings back and forth between targetDef and swingEnd, one moveAmplitude on
+		// each side of myPos.x. For example, with myPos.x 0, amplitude 2 and direction 1, it swings
 		// from -2 to 2.
 		float targetDef = defaultPos - (direction * moveAmplitude);
 
@@ -840,23 +840,23 @@ public class Platform : MonoBehaviour, IPlatform {
 
 		if (lastSpawnPlatform != null && lastSpawnPlatform.gameObject.activeInHierarchy)
 		{
-			float yepp = defaultPos + (direction * moveAmplitude);
+			float swingEnd = defaultPos + (direction * moveAmplitude);
 
-			// yepp is clamped to within ejectDist (6.5) of the previously spawned platform, so one
-			// end of the swing stays reachable from it.
-			if (lastSpawnPlatform.myPos.x - yepp > ejectDist)
+			// swingEnd is clamped to within ejectDist (6.5) of the previously spawned platform, so
+			// one end of the swing stays reachable from it.
+			if (lastSpawnPlatform.myPos.x - swingEnd > ejectDist)
 			{
-				yepp = lastSpawnPlatform.myPos.x - ejectDist;
+				swingEnd = lastSpawnPlatform.myPos.x - ejectDist;
 			}
-			else if (lastSpawnPlatform.myPos.x - yepp < -ejectDist)
+			else if (lastSpawnPlatform.myPos.x - swingEnd < -ejectDist)
 			{
-				yepp = lastSpawnPlatform.myPos.x + ejectDist;
+				swingEnd = lastSpawnPlatform.myPos.x + ejectDist;
 			}
 			transform.position = new Vector3 (targetDef, transform.position.y, transform.position.z);
 			// The yoyo loop is infinite. It runs until transform.DOKill() in Init, ActivateFlag or
 			// DisableAllEffects stops it, and the random delay of 0 to 2 seconds keeps
 			// neighbouring platforms out of step.
-			transform.DOMoveX (yepp , moveTime).SetLoops (-1, LoopType.Yoyo).SetEase(easeType).SetDelay(Util.GetRandomNumber(0, 2));
+			transform.DOMoveX (swingEnd , moveTime).SetLoops (-1, LoopType.Yoyo).SetEase(easeType).SetDelay(Util.GetRandomNumber(0, 2));
 		}
 	}
 

@@ -50,22 +50,22 @@ namespace TalroDor.Shop
                 defaultRenderer.enabled = false;
             }
             
-            Object prefab2 = Resources.Load("_Characters/" + _name);
-            if (prefab2 == null)
-            {
-                OnCharacterChange("00 - Character");
-                return;
-            }
-	        GameObject prefab = Instantiate(prefab2 as GameObject);
+            Object prefab = Resources.Load("_Characters/" + _name);
             if (prefab == null)
             {
                 OnCharacterChange("00 - Character");
                 return;
             }
-	        Transform trans = prefab.transform;
+	        GameObject character = Instantiate(prefab as GameObject);
+            if (character == null)
+            {
+                OnCharacterChange("00 - Character");
+                return;
+            }
+	        Transform trans = character.transform;
 	        trans.parent = this.transform;
 	        trans.localScale = Vector3.one;
-	        prefab.SetActive(true);
+	        character.SetActive(true);
         }
     }
 }

@@ -274,10 +274,10 @@ namespace TalroDor.Boing.Bonus
 			// DOShow with count 0 calls back immediately.
 			if (count == 1) {
 				DOShow (() => {
-					OnCollectBonus2 (count);
+					SetBonusCount (count);
 				});
 			} else {
-				OnCollectBonus2 (count);
+				SetBonusCount (count);
 			}
 			if (Debug.instance.FORCE_FEVER && count >= 5) {
 				StartFeverMode ();
@@ -347,9 +347,9 @@ namespace TalroDor.Boing.Bonus
 			SetAnchor ();
 			rect.localScale = Vector3.one;
 		}
-		void OnCollectBonus2(int i)
+		void SetBonusCount(int count)
 		{
-			PlayerPrefs.SetInt ("BONUS COUNT", i);
+			PlayerPrefs.SetInt ("BONUS COUNT", count);
 			DOCollectEffect ();
 		}
 		void DOCollectEffect()

@@ -172,13 +172,13 @@ namespace TalroDor.Boing.Race
         }
 
         /// <summary>
-        /// Only the default perfect type counts. A bot more than 30 ahead of the player is slowed
+        /// Only a plain SUCCESS counts. A bot more than 30 ahead of the player is slowed
         /// to .7 minus saved game-over count / 40, never below .5; e.g. 8 game overs gives .5.
         /// </summary>
-        void OnPerfectSuccess(PerfectSuccessType arg0)
+        void OnPerfectSuccess(PerfectSuccessType perfectSuccessType)
         {
             if (!gameObject.activeInHierarchy) return;
-            if (arg0 == default(PerfectSuccessType))
+            if (perfectSuccessType == PerfectSuccessType.SUCCESS)
             {
                 if (Player.instance.playerSphere.position.z + 30f < transform.position.z)
                 {
