@@ -79,7 +79,7 @@ namespace TalroDor.Boing.Race
             if (!canSpeedUp) return;
             if (Mathf.Abs(Player.instance.transform.position.z - transform.position.z) > 10f) return;
 
-            float ratio = (count * 5f - transform.position.z) / (count * 5f);
+            float ratio = (count * GameManager.rowDistance - transform.position.z) / (count * GameManager.rowDistance);
 
             if (Util.GetRandomNumber(0f, 100f) < Mathf.Lerp(30f, 90f, ratio)) return;
             // Casts down from one unit above the bot against layer 8 only; the hit collider's
@@ -202,7 +202,7 @@ namespace TalroDor.Boing.Race
             gameObject.SetActive(true);
             startPosition = 3 * _startPosition + 1;
             count = startPosition;
-            transform.position = Vector3.forward * 5f * count;
+            transform.position = Vector3.forward * GameManager.rowDistance * count;
             StopAllCoroutines();
             StartCoroutine(DOStart());
         }
@@ -252,7 +252,7 @@ namespace TalroDor.Boing.Race
                 if (platform == null) break;
                 if (platform.gameObject.activeInHierarchy)
                 {
-                    if (Mathf.Approximately(platform.transform.position.z, count * 5f))
+                    if (Mathf.Approximately(platform.transform.position.z, count * GameManager.rowDistance))
                     {
                         if (Mathf.Abs(platform.transform.position.x - transform.position.x) < 10)
                         {
@@ -418,7 +418,7 @@ namespace TalroDor.Boing.Race
             else
             {
                 GetNextPlatform();
-                tweenerMoveZ = transform.DOMoveZ(5f, .51f).SetRelative().SetEase(Ease.Linear)
+                tweenerMoveZ = transform.DOMoveZ(GameManager.rowDistance, .51f).SetRelative().SetEase(Ease.Linear)
                     .OnComplete(() =>
                     {
                         PlayerMove();
@@ -429,7 +429,7 @@ namespace TalroDor.Boing.Race
                 {
                     // Arc of 2.5 up and back down, each half .255s, so the landing lines up with
                     // the .51s forward move.
-                    tweenerMoveY1 = transform.DOMoveY(2.5f + platform.transform.position.y, .255f)
+                    tweenerMoveY1 = transform.DOMoveY(GameManager.hopHeight + platform.transform.position.y, .255f)
                         .SetEase(Ease.OutCubic).OnComplete(
                             () =>
                             {
@@ -449,12 +449,12 @@ namespace TalroDor.Boing.Race
                 {
                     // Without a target platform the bot still hops forward relative to its current
                     // height, around x 0.
-                    tweenerMoveY1 = transform.DOMoveY(2.5f, .255f).SetRelative()
+                    tweenerMoveY1 = transform.DOMoveY(GameManager.hopHeight, .255f).SetRelative()
                         .SetEase(Ease.OutCubic).OnComplete(
                             () =>
                             {
                                 tweenerMoveY2 = transform
-                                    .DOMoveY(-2.5f, .255f)
+                                    .DOMoveY(-GameManager.hopHeight, .255f)
                                     .SetRelative().SetEase(Ease.InCubic);
                             });
 
