@@ -30,7 +30,6 @@ namespace TalroDor.Shop
         public void SetSelected()
         {
             text.color = colorSelected;
-            text.color = colorSelected;
         }
         /// <summary>
         /// Looks the label up lazily, so this can be called before the field is set; with no label
@@ -38,14 +37,6 @@ namespace TalroDor.Shop
         /// </summary>
         public void SetNotSelected()
         {
-            if (this.text == null)
-            {
-                this.text = GetComponentInChildren<TextMeshProUGUI>();
-            }
-            if (this.text)
-            {
-                this.text.color = colorNotSelected;
-            }
             if (this.text == null)
             {
                 this.text = GetComponentInChildren<TextMeshProUGUI>();

@@ -89,8 +89,6 @@ namespace TalroDor.Boing.Challenges
         /// </summary>
         public void ForceHide() {
             canvasGroup.DOKill();
-            canvasGroup.interactable = false;
-            canvasGroup.blocksRaycasts = false;
             canvasGroup.alpha = 0;
             canvasGroup.interactable = false;
             canvasGroup.blocksRaycasts = false;

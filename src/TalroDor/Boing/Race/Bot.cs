@@ -229,10 +229,6 @@ namespace TalroDor.Boing.Race
             timerOffScreen = 0f;
             speedMultiplicator = 1f;
 
-            gameManager = null;
-
-            StopAllCoroutines();
-            
             ListenerManager.onGameStart.RemoveListener(DOPlayerMove);
         }
 
