@@ -153,13 +153,11 @@ namespace TalroDor.Shop
             {
                 if (item.gameObject.activeInHierarchy)
                 {
-                    List<Unlockable> unlockables = new List<Unlockable>();
-                    unlockables = item.transform.GetComponentsInChildren<Unlockable>().ToList();
+                    List<Unlockable> unlockables = item.transform.GetComponentsInChildren<Unlockable>().ToList();
                     
                     for (int i = 0; i < unlockables.Count(); i++)
                     {
-                        TalroDor.Shop.Unlockable o = unlockables[i];
-                        o.Refresh();
+                        unlockables[i].Refresh();
                     }
                     // Fill ratio is unlocked items over all items in each active placeholder.
                     List<Unlockable> unlockedList = unlockables.FindAll((l) => { return l.IsUnlocked();});

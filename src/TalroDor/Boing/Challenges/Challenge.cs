@@ -151,20 +151,18 @@ namespace TalroDor.Boing.Challenges
 
         void DODisable()
         {
-            bool _active = false;
-            canvasGroup.alpha = (_active) ? 1 : 0;
-            canvasGroup.interactable = _active;
-            canvasGroup.blocksRaycasts = _active;
-            container.SetActive(_active);
+            canvasGroup.alpha = 0;
+            canvasGroup.interactable = false;
+            canvasGroup.blocksRaycasts = false;
+            container.SetActive(false);
         }
 
         void DOEnable()
         {
-            bool _active = true;
-            canvasGroup.alpha = (_active) ? 1 : 0;
-            canvasGroup.interactable = _active;
-            canvasGroup.blocksRaycasts = _active;
-            container.SetActive(_active);
+            canvasGroup.alpha = 1;
+            canvasGroup.interactable = true;
+            canvasGroup.blocksRaycasts = true;
+            container.SetActive(true);
         }
 
         /// <summary>
