@@ -139,8 +139,8 @@ public class Progression : MonoBehaviour
     {
         // Removed so one spin pays out only once.
         _Game._OnFinishSpinning.RemoveListener(CollectReward);
-        MiniGame_Reward q = _Game.mRewards[Index];
-        rewardDiamonds = (int)q.Probability;
+        MiniGame_Reward reward = _Game.mRewards[Index];
+        rewardDiamonds = (int)reward.Probability;
 
         string congratulation_string = string.Empty;
         try
@@ -162,7 +162,7 @@ public class Progression : MonoBehaviour
         }
         catch (System.Exception) { diamond_string = "diamonds"; }
 
-        var text = string.Format("{0}\n{1} {2}", congratulation_string, ((int)q.Probability).ToString(), diamond_string);
+        var text = string.Format("{0}\n{1} {2}", congratulation_string, ((int)reward.Probability).ToString(), diamond_string);
         textCongratulation.SetText(text);
 
         imageCongratulation.SetActive(true);
